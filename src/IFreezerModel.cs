@@ -1,0 +1,5 @@
+public interface IFreezerModel
+{
+    void OnRefrigerationEnd();
+    void OnRefrigerationEndDisplay();
+}
