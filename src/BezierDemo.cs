@@ -1,5 +1,5 @@
 using UnityEngine;
-using ZALVENIA.Math;
+using LDFW.Math;
 
 public class BezierDemo : MonoBehaviour
 {

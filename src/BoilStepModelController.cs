@@ -1,5 +1,5 @@
 using DG.Tweening;
-using ZALVENIA.Tweener;
+using LDFW.Tweener;
 using UnityEngine;
 
 /// <summary>
@@ -99,7 +99,7 @@ public class BoilStepModelController : MonoBehaviour
         breakEggObj.SetParent(transform);       
 
         // The egg slides in over half a second from in front of the pot to its cracking spot.
-        breakEggObj.gameObject.AddComponent<ZALVENIATweenPosition>().InitAutoDestroyComponent(
+        breakEggObj.gameObject.AddComponent<LDFWTweenPosition>().InitAutoDestroyComponent(
             new Vector3(-0.001f, -0.268f, -0.764f), new Vector3(0.42f, -0.268f, -0.276f), 0.5f);
         breakEggObj.localEulerAngles = new Vector3(0f, -45f, 0);
 
@@ -110,7 +110,7 @@ public class BoilStepModelController : MonoBehaviour
         return egg;
     }  
 
-    public ZALVENIATweenBase ResetStir()
+    public LDFWTweenBase ResetStir()
     {
         // The scoop's scene position is saved before it is moved, so it can be put back later.
         ScoopParentInitPos = ScoopParent.localPosition;

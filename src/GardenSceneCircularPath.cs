@@ -1,5 +1,4 @@
 using DG.Tweening;
-using LDFW.Events;
 using UnityEngine;
 using UnityEngine.UI;
 

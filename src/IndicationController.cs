@@ -1,9 +1,9 @@
-using ZALVENIA.Tweener;
+using LDFW.Tweener;
 using UnityEngine;
 
 public class IndicationController : MonoBehaviour
 {
-  public ZALVENIATweenBase[] tweenerBase;
+  public LDFWTweenBase[] tweenerBase;
   public Transform tweenerTarget;
   public bool resetOnUserInput;
   public bool isIndicationCountingDown;
@@ -60,7 +60,7 @@ public class IndicationController : MonoBehaviour
   {
     this.tweenerTarget = target;
     this.soundID = soundIDString;
-    foreach (ZALVENIATweenBase zalveniaTweenBase in this.tweenerBase)
+    foreach (LDFWTweenBase zalveniaTweenBase in this.tweenerBase)
       zalveniaTweenBase.targetTransform = this.tweenerTarget;
     this.indicationCountDown = GlobalGameState.indicationCountDownStartValue;
     this.isIndicationCountingDown = true;
@@ -68,7 +68,7 @@ public class IndicationController : MonoBehaviour
 
   public void StopIndication()
   {
-    foreach (ZALVENIATweenBase zalveniaTweenBase in this.tweenerBase)
+    foreach (LDFWTweenBase zalveniaTweenBase in this.tweenerBase)
       zalveniaTweenBase.PauseTweener();
     if (this.turnOffGameObjectOnInput)
       this.tweenerTarget.gameObject.SetActive(false);
@@ -77,7 +77,7 @@ public class IndicationController : MonoBehaviour
   public void PlayIndication()
   {
     this.tweenerTarget.gameObject.SetActive(true);
-    foreach (ZALVENIATweenBase zalveniaTweenBase in this.tweenerBase)
+    foreach (LDFWTweenBase zalveniaTweenBase in this.tweenerBase)
       zalveniaTweenBase.Play();
     if (string.IsNullOrEmpty(this.soundID))
       return;

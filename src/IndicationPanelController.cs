@@ -114,7 +114,7 @@ public class IndicationPanelController : BasePanelController
         var anchordPosition = Vector2.zero;
         if (RectTransformUtility.ScreenPointToLocalPointInRectangle(transform as RectTransform, screenPosition, KitchenSceneUICameraController.Instance.uiCamera, out anchordPosition) == false)
         {
-            BakingCommon.DebugLogger.Log("Failed to find anchordPosition: " + anchordPosition);
+            DebugLogger.Log("Failed to find anchordPosition: " + anchordPosition);
         }
         return anchordPosition;
     }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using BakingCommon;
-using ZALVENIA.Math;
+using LDFW.Math;
 
 public class WelcomeScenePathController : Singleton<WelcomeScenePathController>
 {
@@ -12,9 +12,9 @@ public class WelcomeScenePathController : Singleton<WelcomeScenePathController>
     /// apart get keys 0, 0.6 and 1. Needs at least one point, and a total length of zero makes the
     /// later keys NaN.
     /// </summary>
-    public ZALVENIAPath GemeratePath()
+    public LDFWPath GemeratePath()
     {
-        ZALVENIAPath path = new ZALVENIAPath();
+        LDFWPath path = new LDFWPath();
         path.AddKeyFrame(pathObject[0].position, 0);
         float currentDistance = 0;
         float totalDistance = CalculateTotalDistance();

@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using BakingCommon;
 using DG.Tweening;
-using ZALVENIA.Math;
-using ZALVENIA.Tweener;
+using LDFW.Math;
+using LDFW.Tweener;
 using UnityEngine;
 
 namespace GardenScene
@@ -146,7 +146,7 @@ namespace GardenScene
 
 		public abstract void GenerateEatingCollider();
 
-		public void StartWalking(ZALVENIAPath path)
+		public void StartWalking(LDFWPath path)
 		{
 			// Resets any offset left on the model so the path places the guest itself.
 			targetModel.localPosition = Vector3.zero;
@@ -155,7 +155,7 @@ namespace GardenScene
 			StartCoroutine(WalkingCoroutine(path));
 		}
 
-		protected IEnumerator WalkingCoroutine(ZALVENIAPath path)
+		protected IEnumerator WalkingCoroutine(LDFWPath path)
 		{
 			isInUIFrame = false;
 			isTransiting = true;
@@ -206,15 +206,15 @@ namespace GardenScene
 			{
 				middlePosition = Vector3.Cross((toPosition - fromPosition).normalized, Vector3.down) * 0.6f + (fromPosition + toPosition) * 0.5f;
 			}
-			base.transform.gameObject.AddComponent<ZALVENIATweenWorldPosition>().InitAutoDestroyComponent(base.transform.position, middlePosition, 1f);
+			base.transform.gameObject.AddComponent<LDFWTweenWorldPosition>().InitAutoDestroyComponent(base.transform.position, middlePosition, 1f);
 			base.transform.LookAt(middlePosition);
 			yield return new WaitForSeconds(1f);
-			base.transform.gameObject.AddComponent<ZALVENIATweenWorldPosition>().InitAutoDestroyComponent(base.transform.position, toPosition, 1f);
+			base.transform.gameObject.AddComponent<LDFWTweenWorldPosition>().InitAutoDestroyComponent(base.transform.position, toPosition, 1f);
 			base.transform.LookAt(toPosition);
 			yield return new WaitForSeconds(1f);
 		}
 
-		public void StartFloating(ZALVENIAPath path)
+		public void StartFloating(LDFWPath path)
 		{
 			DebugLogger.Log("Start floating is called");
 			targetModel.localPosition = Vector3.zero;
@@ -223,7 +223,7 @@ namespace GardenScene
 			StartCoroutine(FloatingCoroutine(path));
 		}
 
-		protected IEnumerator FloatingCoroutine(ZALVENIAPath path)
+		protected IEnumerator FloatingCoroutine(LDFWPath path)
 		{
 			isInUIFrame = false;
 			isTransiting = true;
@@ -252,7 +252,7 @@ namespace GardenScene
 			// and onto the chair.
 			dandelionController.transform.parent = null;
 			PlayAnimation(CharacterAnimationState.Landing);
-			base.gameObject.AddComponent<ZALVENIATweenPosition>().InitAutoDestroyComponent(base.transform.localPosition, new Vector3(base.transform.localPosition.x, 0f, base.transform.localPosition.z), 0.5f);
+			base.gameObject.AddComponent<LDFWTweenPosition>().InitAutoDestroyComponent(base.transform.localPosition, new Vector3(base.transform.localPosition.x, 0f, base.transform.localPosition.z), 0.5f);
 			dandelionController.FloatAway();
 			yield return new WaitForSeconds(1f);
 			yield return StartCoroutine(JumpToChair());
@@ -271,7 +271,7 @@ namespace GardenScene
 		protected IEnumerator JumpToChair()
 		{
 			PlayAnimation(CharacterAnimationState.JumpToChair);
-			base.gameObject.AddComponent<ZALVENIATweenPosition>().InitAutoDestroyComponent(base.transform.localPosition, characterChairLocalPosition, 0.3f, 0.3f);
+			base.gameObject.AddComponent<LDFWTweenPosition>().InitAutoDestroyComponent(base.transform.localPosition, characterChairLocalPosition, 0.3f, 0.3f);
 			// Picks the shorter turn to zero. A yaw of 350 becomes -10, so the tween rotates 10
 			// degrees instead of 350.
 			Vector3 modular = base.transform.localEulerAngles.Modular(360f);
@@ -279,7 +279,7 @@ namespace GardenScene
 			{
 				modular.y -= 360f;
 			}
-			base.gameObject.AddComponent<ZALVENIATweenRotation>().InitAutoDestroyComponent(modular, Vector3.zero, 0.3f, 0.3f);
+			base.gameObject.AddComponent<LDFWTweenRotation>().InitAutoDestroyComponent(modular, Vector3.zero, 0.3f, 0.3f);
 			// Waits for the 0.3 s delay plus 0.3 s tweens to mostly finish before isSitting is
 			// set. Food is refused until then.
 			yield return new WaitForSeconds(0.5f);

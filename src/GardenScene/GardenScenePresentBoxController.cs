@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using LDFW.Timing;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -9,7 +8,6 @@ using BakingCommon;
 using DG.Tweening;
 using DG.Tweening.Plugins.Options;
 using UnityEngine.SceneManagement;
-using ImageEffects;
 using LDFW.Tweener;
 
 namespace GardenScene

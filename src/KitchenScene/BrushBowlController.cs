@@ -1,5 +1,5 @@
 using UnityEngine;
-using ZALVENIA.Tweener;
+using LDFW.Tweener;
 
 namespace KitchenScene
 {
@@ -9,7 +9,7 @@ namespace KitchenScene
 	public class BrushBowlController : BakingCommon.Singleton<BrushBowlController>
     {
         public BrushToolController brushToolController;
-        public ZALVENIA.Tweener.ZALVENIATweenPosition positionTweener;
+        public LDFW.Tweener.LDFWTweenPosition positionTweener;
 
         public virtual void SlideBrushBowl(bool state)
         {

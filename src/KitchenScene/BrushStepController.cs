@@ -1,5 +1,5 @@
 using BakingCommon;
-using ZALVENIA.Tweener;
+using LDFW.Tweener;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -87,7 +87,7 @@ namespace KitchenScene
 
         private IEnumerator BreadMainProcedure()
         {
-            chocolateBowl.GetComponent<ZALVENIATweenPosition>().Init(new Vector3(-0.276f, 0.048f, 0.150f), new Vector3(-0.204f, 0.048f, 0.114f), 0.5f);
+            chocolateBowl.GetComponent<LDFWTweenPosition>().Init(new Vector3(-0.276f, 0.048f, 0.150f), new Vector3(-0.204f, 0.048f, 0.114f), 0.5f);
             resultParent.localPosition = new Vector3(-0.018f, 0.035f, -0.062f);
             resultParent.localEulerAngles = new Vector3(-22f, 0f, 0f);
             resultParent.localScale = Vector3.one;
@@ -142,9 +142,9 @@ namespace KitchenScene
             while (brushController.isDragging)
                 yield return new WaitForSeconds(0.5f);
             mainCameraController.SwitchPhysicsRaycaster(false);
-            resultParent.gameObject.AddComponent<ZALVENIATweenRotation>().Init(new Vector3(-22f, 0f, 0f), new Vector3(22f, 180f, 0f), 0.5f);
+            resultParent.gameObject.AddComponent<LDFWTweenRotation>().Init(new Vector3(-22f, 0f, 0f), new Vector3(22f, 180f, 0f), 0.5f);
             BakingCommon.Singleton<SoundManager>.Instance.PlaySound("07004", 0f, true, false, false);
-            shadow.gameObject.AddComponent<ZALVENIATweenRotation>().InitAutoDestroyComponent(shadow.localEulerAngles, new Vector3(0f, 180f, 0f), 0.5f);
+            shadow.gameObject.AddComponent<LDFWTweenRotation>().InitAutoDestroyComponent(shadow.localEulerAngles, new Vector3(0f, 180f, 0f), 0.5f);
 
             yield return new WaitForSeconds(0.5f);
 
@@ -169,7 +169,7 @@ namespace KitchenScene
                 yield return new WaitForSeconds(0.5f);
             mainCameraController.SwitchPhysicsRaycaster(false);
             brushController.canDrag = false;
-            chocolateBowl.GetComponent<ZALVENIATweenPosition>().InitAutoDestroyComponent(chocolateBowl.transform.localPosition, new Vector3(-1.094f, 0.048f, 0.150f), 0.5f);
+            chocolateBowl.GetComponent<LDFWTweenPosition>().InitAutoDestroyComponent(chocolateBowl.transform.localPosition, new Vector3(-1.094f, 0.048f, 0.150f), 0.5f);
             BakingCommon.Singleton<SoundManager>.Instance.PlaySound("03006", 0f, true, false, false);
 
             yield return StartCoroutine(BreadExtraIngredientStep());
@@ -179,11 +179,11 @@ namespace KitchenScene
         {
             yield return new WaitForSeconds(mainCameraController.MoveToBreadExtraIngredientCamera(0.5f));
 
-            // Reuses the ZALVENIATweenRotation added before the flip, which was not auto-destroyed;
+            // Reuses the LDFWTweenRotation added before the flip, which was not auto-destroyed;
             // with no such component this throws a NullReferenceException.
-            resultParent.GetComponent<ZALVENIATweenRotation>().Init(resultParent.localEulerAngles, Vector3.zero, 0.5f);
-            shadow.gameObject.AddComponent<ZALVENIATweenRotation>().InitAutoDestroyComponent(shadow.localEulerAngles, Vector3.zero, 0.5f);
-            shadow.gameObject.AddComponent<ZALVENIATweenPosition>().InitAutoDestroyComponent(shadow.localPosition, new Vector3(-0.011f, 0.024f, -0.050f), 0.5f);
+            resultParent.GetComponent<LDFWTweenRotation>().Init(resultParent.localEulerAngles, Vector3.zero, 0.5f);
+            shadow.gameObject.AddComponent<LDFWTweenRotation>().InitAutoDestroyComponent(shadow.localEulerAngles, Vector3.zero, 0.5f);
+            shadow.gameObject.AddComponent<LDFWTweenPosition>().InitAutoDestroyComponent(shadow.localPosition, new Vector3(-0.011f, 0.024f, -0.050f), 0.5f);
 
             yield return new WaitForSeconds(0.5f);
 
@@ -275,7 +275,7 @@ namespace KitchenScene
         private IEnumerator DonutMainProcedure()
         {
 
-            chocolateBowl.GetComponent<ZALVENIATweenPosition>().Init(new Vector3(-0.880f, 0.048f, 0.075f), new Vector3(-0.245f, 0.048f, 0.094f), 0.5f);
+            chocolateBowl.GetComponent<LDFWTweenPosition>().Init(new Vector3(-0.880f, 0.048f, 0.075f), new Vector3(-0.245f, 0.048f, 0.094f), 0.5f);
             chocolateBowl.transform.localScale = Vector3.one * 0.7f;
             resultParent.localPosition = new Vector3(-0.018f, 0.035f, -0.062f);
             resultParent.localEulerAngles = Vector3.zero;
@@ -390,7 +390,7 @@ namespace KitchenScene
 
             // Plays the bowl's entry tween backwards, returning it to its start position from
             // before brushing.
-            chocolateBowl.GetComponent<ZALVENIATweenPosition>().PlayReverse();
+            chocolateBowl.GetComponent<LDFWTweenPosition>().PlayReverse();
 
             yield return StartCoroutine(DonutExtraIngredientStep());
         }

@@ -1,4 +1,4 @@
-using ZALVENIA.Tweener;
+using LDFW.Tweener;
 using System.Collections;
 using UnityEngine;
 
@@ -35,7 +35,7 @@ namespace KitchenScene
 
             // Both tweens last 0.5 s, matching the wait below, so sound and effect start only once
             // the ingredient has settled.
-            gameObject.AddComponent<ZALVENIATweenWorldPosition>().Init(transform.position, this.droppingLocation + targetSlideVector, 0.5f, 0, true);
+            gameObject.AddComponent<LDFWTweenWorldPosition>().Init(transform.position, this.droppingLocation + targetSlideVector, 0.5f, 0, true);
 
             float x = transform.eulerAngles.x;
             float y = transform.eulerAngles.y;
@@ -79,7 +79,7 @@ namespace KitchenScene
                 }
             }
 
-            gameObject.AddComponent<ZALVENIATweenWorldRotation>().Init(new Vector3(x, y, z), this.targetDroppingRotation, 0.5f, 0, true);
+            gameObject.AddComponent<LDFWTweenWorldRotation>().Init(new Vector3(x, y, z), this.targetDroppingRotation, 0.5f, 0, true);
             yield return new WaitForSeconds(0.5f);
 
             isDraggingSuccessful = true;
@@ -126,8 +126,8 @@ namespace KitchenScene
         {
             if (isShake == false) { return; }
 
-            // Only runs when isShake is set, and expects the ZALVENIATweenPosition that Shake used.
-            gameObject.GetComponent<ZALVENIATweenPosition>().animationYCurve = AnimationCurve.Linear(0, 0f, 1, 1);
+            // Only runs when isShake is set, and expects the LDFWTweenPosition that Shake used.
+            gameObject.GetComponent<LDFWTweenPosition>().animationYCurve = AnimationCurve.Linear(0, 0f, 1, 1);
         }
 
         private void PlaySound()
@@ -144,11 +144,11 @@ namespace KitchenScene
 
         private void Shake()
         {
-            // With isShake set, this object must already carry an ZALVENIATweenPosition, as it is
+            // With isShake set, this object must already carry an LDFWTweenPosition, as it is
             // fetched rather than added.
             if (isShake == false) { return; }
 
-            ZALVENIATweenBase tB = gameObject.GetComponent<ZALVENIATweenPosition>();
+            LDFWTweenBase tB = gameObject.GetComponent<LDFWTweenPosition>();
             // Sinks 0.04 units in local space and ends 0.2 s before ingredientDropDuration, so
             // ingredientDropDuration must exceed 0.2.
             tB.Init(this.transform.localPosition,

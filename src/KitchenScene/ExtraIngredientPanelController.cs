@@ -1,5 +1,5 @@
 using BakingCommon;
-using ZALVENIA.Tweener;
+using LDFW.Tweener;
 using System;
 using System.Collections;
 using UnityEngine;
@@ -18,7 +18,7 @@ namespace KitchenScene
         // 标识是否正在播放解锁动画
         public bool isPlayingUnlockAnimation;
 
-        private ZALVENIATweenUIAnchoredPosition backgroundTweener;
+        private LDFWTweenUIAnchoredPosition backgroundTweener;
         private Action<Transform, int, int, Transform> ingredientDropCallBack;
         private Action<ExtraIngredientUIElementController, int, int> ingredientDragCallBack;
         private Action<ExtraIngredientUIElementController> ingredientInstantiateCallBack;
@@ -38,7 +38,7 @@ namespace KitchenScene
             // Unity 的机制，就算在Editor里面scrollRectBackground下面的Scrollview改名称也会生效，所以还留着，但不再强制需要这个名字
             scrollRect = scrollRectBackground.Find("Scrollview").GetComponent<ScrollRect>();
 
-            backgroundTweener = scrollRectBackground.gameObject.AddComponent<ZALVENIATweenUIAnchoredPosition>();
+            backgroundTweener = scrollRectBackground.gameObject.AddComponent<LDFWTweenUIAnchoredPosition>();
 
             blackmask.localScale = Vector3.zero;
             isPlayingUnlockAnimation = false;
@@ -266,9 +266,9 @@ namespace KitchenScene
             var tweenDuration = 0.5f;
             // Flies the enlarged copy back onto the element's model position and scale over
             // tweenDuration. It is then hidden and destroyed, leaving the real model visible.
-            model.gameObject.AddComponent<ZALVENIATweenWorldPosition>().Init(model.position,
+            model.gameObject.AddComponent<LDFWTweenWorldPosition>().Init(model.position,
                 uiElementController.modelTransform.position, tweenDuration, 0);
-            model.gameObject.AddComponent<ZALVENIATweenScale>().Init(model.localScale,
+            model.gameObject.AddComponent<LDFWTweenScale>().Init(model.localScale,
                 uiElementController.modelTransform.localScale,
                 tweenDuration, 0);
             yield return new WaitForSeconds(tweenDuration);

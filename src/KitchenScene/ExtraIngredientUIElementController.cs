@@ -1,6 +1,5 @@
 using System;
 using BakingCommon;
-using KitchenNetwork.Proto;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -139,8 +138,8 @@ namespace KitchenScene
                 if (isLocked)
                 {
                     parentScrollRect.OnBeginDrag(eventData);
-                    lockTransform.GetComponent<ZALVENIA.Tweener.ZALVENIATweenScale>().Play();
-                    lockTransform.GetComponent<ZALVENIA.Tweener.ZALVENIATweenPosition>().Play();
+                    lockTransform.GetComponent<LDFW.Tweener.LDFWTweenScale>().Play();
+                    lockTransform.GetComponent<LDFW.Tweener.LDFWTweenPosition>().Play();
                     BakingCommon.Singleton<SoundManager>.Instance.PlaySound("06003", 0f, true, false, false);
 
                     // Only one lock voice plays at a time: a new line starts only after the

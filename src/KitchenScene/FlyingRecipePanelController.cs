@@ -1,11 +1,7 @@
 using System.Collections;
 using BakingCommon;
-using KitchenData;
-using KitchenLogic;
-using KitchenMenuMain;
 using KitchenScene;
-using ZALVENIA.Main;
-using ZALVENIA.Tweener;
+using LDFW.Tweener;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -17,7 +13,7 @@ namespace KitchenScene
     /// </summary>
     public class FlyingRecipePanelController : BasePanelController
     {
-        public ZALVENIATweenColor backgroundTweener;
+        public LDFWTweenColor backgroundTweener;
 
         private IEnumerator pushRecipeIEnumerator;
 

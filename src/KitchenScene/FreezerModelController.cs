@@ -3,11 +3,9 @@ using UnityEngine.UI;
 using LDFW.Tweener;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
-using TalmeNix.Card.Common;
 using BakingCommon;
 using DG.Tweening;
 using System.Collections;
-using BakingCommon.XLuaTool;
 
 namespace KitchenScene
 {

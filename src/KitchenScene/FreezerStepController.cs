@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ZALVENIA.Tweener;
+using LDFW.Tweener;
 namespace KitchenScene
 {
     public class FreezerStepController : CookingStepController
@@ -60,7 +60,7 @@ namespace KitchenScene
 
         IEnumerator Refrigeration()
         {
-            ZALVENIATweenBase tweener = ModelController.ResetRefrigeration(DragCollider, RotateSpeed, DragTime);
+            LDFWTweenBase tweener = ModelController.ResetRefrigeration(DragCollider, RotateSpeed, DragTime);
 
             yield return new WaitForSeconds(mainCameraController.MoveToFreezer2Camera());
 
@@ -174,7 +174,7 @@ namespace KitchenScene
         private void FoodBoxReset()
         {
             // Returns the box to the tween's start position.
-            Foodbox.localPosition = Foodbox.GetComponent<ZALVENIATweenPosition>().fromValue;
+            Foodbox.localPosition = Foodbox.GetComponent<LDFWTweenPosition>().fromValue;
         }
 
         IEnumerator AddFood()

@@ -1,4 +1,3 @@
-using DoozyUI;
 using DG.Tweening;
 using System;
 using XLua;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using BakingSDK;
 using LDFW.Tweener;
 using UnityEngine;
 using UnityEngine.EventSystems;

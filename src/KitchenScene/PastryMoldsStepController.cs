@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using LDFW.Tweener;
 using UnityEngine.UI;
-using GameDataEditor;
 using UnityEngine.Events;
 
 namespace KitchenScene

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using BakingCommon;
-using ZALVENIA.Tweener;
+using LDFW.Tweener;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -28,7 +28,7 @@ namespace KitchenScene
 		public Button page0CloseButton;
 		public Button page1CloseButton;
 		public Button backgroundCloseButton;
-		public ZALVENIATweenScale scaleTweener;
+		public LDFWTweenScale scaleTweener;
 		public float tweenTime = 0.3f;
 		public RectTransform[] positionList;
 		IEnumerator arrowBackgroundIEnumerator;
@@ -46,13 +46,13 @@ namespace KitchenScene
 			// Shows page0 first; the arrow tweens below then leave both arrow backgrounds at the
 			// 0.001 point.
 			OnPreviousPageButtonClicked();
-			ZALVENIATweenBase[] tmpTweenBaseArray1 = leftArrowBackground.GetComponents<ZALVENIATweenBase>();
-			foreach (ZALVENIATweenBase i in tmpTweenBaseArray1)
+			LDFWTweenBase[] tmpTweenBaseArray1 = leftArrowBackground.GetComponents<LDFWTweenBase>();
+			foreach (LDFWTweenBase i in tmpTweenBaseArray1)
 			{
 				i.SetToPercentagePoint(0.001f);
 			}
-			ZALVENIATweenBase[] tmpTweenBaseArray2 = rightArrowBackground.GetComponents<ZALVENIATweenBase>();
-			foreach (ZALVENIATweenBase i in tmpTweenBaseArray2)
+			LDFWTweenBase[] tmpTweenBaseArray2 = rightArrowBackground.GetComponents<LDFWTweenBase>();
+			foreach (LDFWTweenBase i in tmpTweenBaseArray2)
 			{
 				i.SetToPercentagePoint(0.001f);
 			}
@@ -170,10 +170,10 @@ namespace KitchenScene
 
 		IEnumerator OnPreviousPageButtonClickedIEnumerator()
 		{
-			ZALVENIATweenBase[] tweenList = leftArrowBackground.GetComponents<ZALVENIATweenBase>();
+			LDFWTweenBase[] tweenList = leftArrowBackground.GetComponents<LDFWTweenBase>();
 			for (int i = 0; i < tweenList.Length; i++)
 			{
-				ZALVENIATweenBase t = tweenList[i];
+				LDFWTweenBase t = tweenList[i];
 				t.SetToPercentagePoint(0);
 			}
 			// Page visibility changes only after this frame.
@@ -183,10 +183,10 @@ namespace KitchenScene
 			rightArrowBackgroundShadow.transform.localScale = Vector3.zero;
 			page0.transform.localScale = Vector3.one;
 			page1.transform.localScale = Vector3.zero;
-			ZALVENIATweenBase[] tweenList2 = rightArrowBackground.GetComponents<ZALVENIATweenBase>();
+			LDFWTweenBase[] tweenList2 = rightArrowBackground.GetComponents<LDFWTweenBase>();
 			for (int i = 0; i < tweenList2.Length; i++)
 			{
-				ZALVENIATweenBase t = tweenList2[i];
+				LDFWTweenBase t = tweenList2[i];
 				// The right arrow's tweens start 0.5 s later and run 0.2 s each, so the arrow
 				// animates after the page swap.
 				t.startDelay = 0.5f;
@@ -200,10 +200,10 @@ namespace KitchenScene
 
 		IEnumerator OnNextPageButtonClickedIEnumerator()
 		{
-			ZALVENIATweenBase[] tweenList2 = rightArrowBackground.GetComponents<ZALVENIATweenBase>();
+			LDFWTweenBase[] tweenList2 = rightArrowBackground.GetComponents<LDFWTweenBase>();
 			for (int i = 0; i < tweenList2.Length; i++)
 			{
-				ZALVENIATweenBase t = tweenList2[i];
+				LDFWTweenBase t = tweenList2[i];
 				t.SetToPercentagePoint(0);
 			}
 			yield return null;
@@ -212,10 +212,10 @@ namespace KitchenScene
 			leftArrowBackgroundShadow.transform.localScale = Vector3.zero;
 			page0.transform.localScale = Vector3.zero;
 			page1.transform.localScale = Vector3.one;
-			ZALVENIATweenBase[] tweenList = leftArrowBackground.GetComponents<ZALVENIATweenBase>();
+			LDFWTweenBase[] tweenList = leftArrowBackground.GetComponents<LDFWTweenBase>();
 			for (int i = 0; i < tweenList.Length; i++)
 			{
-				ZALVENIATweenBase t = tweenList[i];
+				LDFWTweenBase t = tweenList[i];
 				t.startDelay = 0.5f;
 				t.duration = 0.2f;
 				t.Play();
@@ -240,7 +240,7 @@ namespace KitchenScene
 			else
 			{
 				SoundManager.Instance.PlayVoice("v02066");
-				positionList[recipeIndex].GetComponent<ZALVENIATweenUIAnchoredPosition>().Play();
+				positionList[recipeIndex].GetComponent<LDFWTweenUIAnchoredPosition>().Play();
 				DebugLogger.Log("Locked dessert: " + (DessertType)recipeIndex);
 			}
 		}

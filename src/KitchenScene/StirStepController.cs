@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using LDFW.Tweener;
-using LDFWFramework;
 using UnityEngine;
 
 namespace KitchenScene

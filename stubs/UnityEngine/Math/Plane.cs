@@ -1,0 +1,53 @@
+// Stand-in for Unity's Plane (UnityEngine): points p with Dot(normal, p) + distance == 0.
+namespace UnityEngine
+{
+    public struct Plane
+    {
+        Vector3 _normal;
+        float _distance;
+
+        public Plane(Vector3 inNormal, Vector3 inPoint)
+        {
+            _normal = inNormal.normalized;
+            _distance = -Vector3.Dot(_normal, inPoint);
+        }
+        public Plane(Vector3 inNormal, float d)
+        {
+            _normal = inNormal.normalized;
+            _distance = d;
+        }
+        public Plane(Vector3 a, Vector3 b, Vector3 c)
+        {
+            _normal = Vector3.Cross(b - a, c - a).normalized;
+            _distance = -Vector3.Dot(_normal, a);
+        }
+
+        public Vector3 normal { get { return _normal; } set { _normal = value; } }
+        public float distance { get { return _distance; } set { _distance = value; } }
+        public Plane flipped { get { return new Plane(-_normal, -_distance); } }
+
+        public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint) { this = new Plane(inNormal, inPoint); }
+        public void Set3Points(Vector3 a, Vector3 b, Vector3 c) { this = new Plane(a, b, c); }
+        public void Flip() { _normal = -_normal; _distance = -_distance; }
+        public float GetDistanceToPoint(Vector3 p) { return Vector3.Dot(_normal, p) + _distance; }
+        public bool GetSide(Vector3 p) { return GetDistanceToPoint(p) > 0f; }
+        public bool SameSide(Vector3 a, Vector3 b) { return GetSide(a) == GetSide(b); }
+        public Vector3 ClosestPointOnPlane(Vector3 p) { return p - _normal * GetDistanceToPoint(p); }
+
+        // Distance along the ray to the plane; false when parallel or behind (then enter is the negative distance, or 0).
+        public bool Raycast(Ray ray, out float enter)
+        {
+            float vd = Vector3.Dot(ray.direction, _normal);
+            float dist = -GetDistanceToPoint(ray.origin);
+            if (Mathf.Approximately(vd, 0f))
+            {
+                enter = 0f;
+                return false;
+            }
+            enter = dist / vd;
+            return enter > 0f;
+        }
+
+        public override string ToString() { return "(normal:" + _normal + ", distance:" + _distance.ToString("F1", System.Globalization.CultureInfo.InvariantCulture) + ")"; }
+    }
+}
