@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// Extension helpers of the game.
 /// </summary>
@@ -20,6 +22,17 @@ public static class Extensions
                 return "Welcome";
             default:
                 return sceneType.ToString();
+        }
+    }
+
+    /// <summary>
+    /// Destroys every child of the transform (at the end of the frame).
+    /// </summary>
+    public static void DestroyAllChildren(this Transform parent)
+    {
+        foreach (Transform child in parent)
+        {
+            Object.Destroy(child.gameObject);
         }
     }
 }

@@ -134,11 +134,13 @@ namespace KitchenScene
             yield return StartCoroutine(StepProcedureHeadSection());
 
             //Action
+            currentActionIndex = 0;
             foreach (var action in stepActionList)
             {
                 // Actions run strictly in order; each must finish before the next starts.
                 // stepActionList must be set by a subclass or this throws.
                 yield return StartStepAction(action);
+                currentActionIndex++;
             }
 
             //CleanUp

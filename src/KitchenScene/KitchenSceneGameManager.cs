@@ -69,14 +69,14 @@ namespace KitchenScene
                 // The pending unlock is cleared before it is shown, so it is never replayed on a
                 // later entry. A value of -1 means nothing is pending.
                 PlayerPrefsManager.SetUnlockDessert(-1);
-                uiCanvasController.recipeBookPanelController.OpenPanel(initialAlpha: 0.5f);
+                uiCanvasController.recipeBookPanelController.OpenPanel(duration: 0.5f);
                 uiCanvasController.recipeBookPanelController.mask.localScale = Vector3.one;
                 // The recipe book fades in for 0.5 s, then shows the unlock for 3 s before
                 // closing.
                 yield return new WaitForSeconds(0.5f);
                 uiCanvasController.recipeBookPanelController.UnlockDessert(unlockDessertIndex);
                 yield return new WaitForSeconds(3f);
-                uiCanvasController.recipeBookPanelController.ClosePanel(initialAlpha: 0.5f);
+                uiCanvasController.recipeBookPanelController.ClosePanel(duration: 0.5f);
             }
 
 

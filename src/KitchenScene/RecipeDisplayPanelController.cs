@@ -147,6 +147,7 @@ namespace KitchenScene
 				}
 			}
 			DebugLogger.Log("Current dessert index = " + currentDessertIndex, null);
+			this.currentDessertType = (DessertType)currentDessertIndex;
 			for (int i = 0; i < dessertCount; i++)
 			{
 				if (i == currentDessertIndex)
@@ -173,8 +174,8 @@ namespace KitchenScene
 		public void OnCenterPanelClicked()
 		{
 			this.HidePanel();
-			GlobalGameState.currentDessertType = DessertType.Pizza;
-			(BaseGameManager.CurrentGameManager as KitchenSceneGameManager).StartCookingProcess(false);
+			GlobalGameState.currentDessertType = this.currentDessertType;
+			(BaseGameManager.CurrentGameManager as KitchenSceneGameManager).StartCookingProcess(true);
             DataCollection.SendEnterDessertsFromPushCount(GlobalGameState.currentDessertType);
         }
 

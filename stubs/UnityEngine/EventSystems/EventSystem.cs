@@ -1,5 +1,4 @@
-// Stand-in for Unity's EventSystem (UnityEngine.EventSystems): routes the host's pointer (press, drag, release) to 3D objects
-// hit by the cameras' PhysicsRaycasters, like a touch on a device.
+// Stand-in for Unity's EventSystem (UnityEngine.EventSystems): routes the host's press, drag and release, as a touch, to the 3D objects the PhysicsRaycasters hit.
 using System;
 using System.Collections.Generic;
 
