@@ -19,6 +19,10 @@ namespace Baking.Tests
             Engine.Reset();
             PlayerPrefs.FilePath = prefsPath;
             PlayerPrefs.DeleteAll();
+            GlobalGameState.isFirstEnteringBakingSceneSinceStartOfGame = true;
+            GlobalGameState.isCurrentlyCooking = false;
+            GlobalGameState.isCookingPushedDessert = false;
+            GlobalGameState.currentDessertType = DessertType.EggTart;
         }
 
         public void Dispose()
