@@ -105,7 +105,7 @@ public class BoilStepModelController : MonoBehaviour
 
         var egg = breakEggObj.GetComponent<KitchenScene.EggIngredientController>();
         egg.ResetEffectBoilStep();
-        egg.Reset(false);
+        egg.Reset(false, true);
 
         return egg;
     }  

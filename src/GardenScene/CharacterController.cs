@@ -35,7 +35,7 @@ namespace GardenScene
 		protected Vector3 dandelionLocalPosition = Vector3.zero;
 		protected Vector3 dandelionLocalRotation = Vector3.zero;
 		protected string dandelionResourceLocation = "GardenScene/Dandelion/";
-		protected Transform EatJoint;
+		public Transform EatJoint;
 		protected Transform DrinkJoint;
 		public ParticleSystem eatFoodEffect;
 		public float eatingDuration = 3f;

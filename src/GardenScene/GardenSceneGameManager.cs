@@ -565,8 +565,8 @@ namespace GardenScene
             {
                 ReferencePositionChairController referencePositionChairController = referencePositionController as ReferencePositionChairController;
                 CharacterController characterController = referencePositionChairController.currentCharacter.GetComponent<CharacterController>();
-                characterController.characterFoodMouthTransform.gameObject.layer = layer;
-                characterController.isReadyToEat = false;
+                characterController.EatJoint.gameObject.layer = layer;
+                characterController.isEating = false;
 
                 yield return null;
             }

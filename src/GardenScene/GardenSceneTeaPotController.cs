@@ -32,6 +32,8 @@ namespace GardenScene
         {
             emptyTweener = this.gameObject.AddComponent<LDFW.Tweener.LDFWTweenEmpty>();
             teaEffectParticle.Stop();
+            // This Awake hides the cup's, so the pot hides its own steam until it is filled.
+            steamEffect.gameObject.SetActive(false);
         }
 
         protected override void SetTeaLevelAndScale()

@@ -3,14 +3,6 @@ using UnityEngine;
 
 namespace GardenScene
 {
-    public enum OrnamentType
-    {
-        None,
-        Sunbath,
-        TeaCup,
-        TeaPot
-    }
-
     /// <summary>
     /// Marks a scene ornament with its type and model ID; other scripts use these to choose tea
     /// heights and spout positions.

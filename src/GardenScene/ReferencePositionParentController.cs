@@ -220,30 +220,18 @@ namespace GardenScene
         }
 
         /// <summary>
-        /// The collider array needs at least five entries; indices 1 and 4 are read.
+        /// Each cup and the pot take the ornament model now at their place as their container; the
+        /// cups start empty and serve the given guests, the pot fills itself.
         /// </summary>
         IEnumerator PrepareTeaCupAndTeaPotCoroutine(Collider[] characterColliderList)
         {
             // 置摆茶杯
-            teaCupController0.transform.position = characterColliderList[1].transform.position;
-            teaCupController1.transform.position = characterColliderList[4].transform.position;
-
-            // Both cups are hidden after being moved. The one-frame yield lets that take effect
-            // before the fill check.
-            teaCupController0.gameObject.SetActive(false);
-            teaCupController1.gameObject.SetActive(false);
-            yield return 0;
-            for (int i = 0; i < teaCupTransformList.Count; i++)
+            foreach (var teaCup in teaCupControllerList)
             {
-                // Exact Vector3 equality, so a filled cup needs the pot placed exactly on a cup
-                // spot. Index 2+i assumes teaCupControllerList lists its two spare cups first,
-                // ahead of one cup per spot.
-                if (teaPotController.transform.position == teaCupTransformList[i].transform.position)
-                {
-                    teaCupControllerList[2 + i].isFilled = true;
-                    teaCupControllerList[2 + i].PlayTeaTween();
-                }
+                teaCup.Reset(teaCup.tea, teaCup.GetComponent<ReferencePositionController>().ornamentModel, characterColliderList, false);
             }
+            teaPotController.Reset(teaPotController.tea, teaPotController.GetComponent<ReferencePositionController>().ornamentModel, characterColliderList);
+            yield return 0;
 
             StopIndication();
         }
@@ -255,100 +243,19 @@ namespace GardenScene
         }
 
         /// <summary>
-        /// Pours at most one cup per teapot spot holding an ornament, then always moves on to the
-        /// feeding step, even if nothing was poured.
+        /// The pot pours each cup once, one after the other; presses on the pot are ignored until
+        /// it is back at its place after the last cup.
         /// </summary>
         public IEnumerator AutoPourTeaCoroutine()
         {
-            foreach (var reference in teaPotTransformList)
+            teaPotController.isAutoPouring = true;
+            foreach (var teaCup in teaCupControllerList)
             {
-                reference.GetComponent<ReferencePositionOrnamentTeaPotController>().SwitchIndication(true);
+                teaPotController.OnDroppedToTeaCup(teaCup);
+                // The pot's collider is off until it is back from pouring.
+                yield return new WaitUntil(() => teaPotController.GetComponent<Collider>().enabled);
             }
-            yield return 0;
-            foreach (var teaPotReference in teaPotTransformList)
-            {
-                var teaPotPosition = teaPotReference.GetComponent<ReferencePositionOrnamentTeaPotController>();
-                if (teaPotPosition.currentOrnament == null)
-                    continue;
-                teaPotController.transform.position = teaPotPosition.teaPot.position;
-                teaPotController.GetComponent<GardenSceneDraggableController>().InitPosition(teaPotController.transform.position, teaPotController.transform.rotation);
-                teaPotController.gameObject.SetActive(true);
-                teaPotController.isJammed = false;
-                yield return 0;
-                foreach (var reference in teaCupTransformList)
-                {
-                    var position = reference.GetComponent<ReferencePositionOrnamentTeaCupController>();
-                    if (position.currentOrnament != null)
-                    {
-                        var teaCup = teaCupControllerList[0];
-                        // Picks the last inactive cup in the list. If every cup is active it
-                        // reuses the first one.
-                        foreach (var referenceCup in teaCupControllerList)
-                        {
-                            if (!referenceCup.gameObject.activeSelf)
-                                teaCup = referenceCup;
-                        }
-                        teaCup.transform.position = reference.transform.position;
-                        teaCup.GetComponent<GardenSceneDraggableController>().InitPosition(teaCup.transform.position);
-                        teaCup.gameObject.SetActive(true);
-                        teaCup.isFilled = true;
-                        teaCup.PlayTeaTween();
-
-                        yield return 0;
-                        teaPotController.transform.position = teaPotPosition.teaPot.position;
-                        teaPotController.GetComponent<GardenSceneDraggableController>().InitPosition(teaPotController.transform.position, teaPotController.transform.rotation);
-                        
-                        if (!teaPotController.gameObject.activeSelf)
-                            teaPotController.gameObject.SetActive(true);
-                        // Moves at 2 units per second. A 1-unit trip takes about 0.5 s. The loop
-                        // ends because MoveTowards lands exactly on the target.
-                        while (teaPotController.transform.position != reference.transform.position)
-                        {
-                            teaPotController.transform.position = Vector3.MoveTowards(teaPotController.transform.position, reference.transform.position, 2.0f * Time.deltaTime);
-                            yield return 0;
-                        }
-                        yield return 0;
-                        // character0 is the fallback when no character is currently in the ask-tea
-                        // action.
-                        var teaCharacter = BakingCommon.Singleton<GardenSceneWorldManager>.Instance.character0;
-                        foreach (var referenceTeaCharacter in Singleton<GardenSceneWorldManager>.Instance.characterList)
-                        {
-                            if (referenceTeaCharacter.mccc.checkForStateMachine() != null && referenceTeaCharacter.mccc.checkForStateMachine().getCurrentActionName() == CharacterMachineController.ACT_ASK_TEA)
-                            {
-                                teaCharacter = referenceTeaCharacter;
-                                break;
-                            }
-                        }
-                        // Holds the pour while the tea character is within 3 units of the cup
-                        // spot. This wait is skipped once teaCupController0 is active.
-                        while (!teaCupController0.gameObject.activeSelf && teaCharacter != null && Vector3.Distance(teaCharacter.transform.position, reference.transform.position) < 3.0f)
-                        {
-                            yield return 0;
-                        }
-                        yield return new WaitForSeconds(0.5f);
-                        // Tipping happens only if the pot still sits on the cup spot after the
-                        // waits.
-                        if (teaPotController.transform.position == reference.transform.position)
-                        {
-                            teaPotController.isTipped = true;
-                        }
-                        while (teaPotController.transform.position != teaPotPosition.teaPot.position)
-                        {
-                            teaPotController.transform.position = Vector3.MoveTowards(teaPotController.transform.position, teaPotPosition.teaPot.position, 2.0f * Time.deltaTime);
-                            yield return 0;
-                        }
-                        yield return 0;
-                        // Only the first cup spot with an ornament is served per teapot spot.
-                        break;
-                    }
-                }
-                foreach (var reference in teaPotTransformList)
-                {
-                    reference.GetComponent<ReferencePositionOrnamentTeaPotController>().SwitchIndication(false);
-                }
-                yield return 0;
-            }
-            BakingCommon.Singleton<GardenSceneGameManager>.Instance.FeedingStep();
+            teaPotController.isAutoPouring = false;
         }
 
         /// <summary>

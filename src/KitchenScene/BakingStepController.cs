@@ -253,10 +253,9 @@ namespace KitchenScene
 
         public void StartPullOutIndication()
         {
-            // Placed at the push-in position as well, turned 180 degrees so the arrow points the
-            // other way.
+            // Turned 180 degrees so the arrow points the other way.
             uiCanvasController.indicationPanelController.StartArrowIndication(
-                mainCameraController.camera.WorldToScreenPoint(pushInIndicationPosition.position),
+                mainCameraController.camera.WorldToScreenPoint(pullOutIndicationPosition.position),
                 new Vector3(0, 0, 180), Vector3.one,
                 new Vector2(0, uiCanvasController.canvasSize.y * 0.1f), true, true);
         }

@@ -118,7 +118,7 @@ namespace KitchenScene
         /// <returns></returns>
         IEnumerator InitModel()
         {
-            modelController.InitModel();
+            modelController.InitModel(1.5f);
             //等待锅热起来
             yield return new WaitForSeconds(1.5f);
             //添加火焰声音
@@ -236,11 +236,10 @@ namespace KitchenScene
             BakingCommon.Singleton<SoundManager>.Instance.PlayVoice("v02011");
             mainCameraController.SwitchPhysicsRaycaster(true);
 
-            // Input stays enabled until the egg is broken, then SwitchPhysicsRaycaster is called
-            // with no argument.
+            // Input stays enabled until the egg is broken, then the raycaster is switched off.
             yield return new WaitUntil(() => { return eggIngredientController.IsBreakEnd; });
 
-            mainCameraController.SwitchPhysicsRaycaster();
+            mainCameraController.SwitchPhysicsRaycaster(false);
 
             // A fresh anchor under FoodBox, so the broken egg turns with the pan's stirring
             // rotation.
@@ -425,7 +424,7 @@ namespace KitchenScene
             // turned off before the next step.
             yield return new WaitForSeconds(.5f);
             powderCollider.enabled = false;
-            mainCameraController.SwitchPhysicsRaycaster();
+            mainCameraController.SwitchPhysicsRaycaster(false);
             yield return new WaitForSeconds(.5f);
         }
         /// <summary>

@@ -80,7 +80,7 @@ namespace KitchenScene
                 isDragging = true;
                 // This distance is measured from the camera controller's transform, but OnDrag
                 // converts the position with mainCamera.
-                cameraToSelfDistance = (BaseCameraController.currentCameraController.transform.position - transform.position).magnitude;
+                distanceToCamera = (BaseCameraController.currentCameraController.transform.position - transform.position).magnitude;
                 // Calling OnDrag here moves the brush to the pointer as soon as it is pressed.
                 OnDrag(eventData);
                 BakingCommon.Singleton<SoundManager>.Instance.PlaySound("08011", 0f, true, false, false);
@@ -97,7 +97,7 @@ namespace KitchenScene
                 }
                 isDragging = false; //作OnClick方法的时候不要改成OnPointerUp
                 // On release, the brush snaps back to its rest position and rotation.
-                transform.localPosition = clampedInitialPosition;
+                transform.localPosition = localInitialPosition;
                 transform.eulerAngles = initialRotation;
                 BakingCommon.Singleton<SoundManager>.Instance.PlaySound("08012", 0f, true, false, false);
                 isPlayingLeft = isPlayingRight = isPlayingLoop = hasDraggedLeft = hasDraggedRight = false;
@@ -110,7 +110,7 @@ namespace KitchenScene
             if (isDragging)
             {
                 transform.position = mainCamera.ScreenToWorldPoint(
-                    new Vector3(eventData.position.x, eventData.position.y, cameraToSelfDistance * 0.8f));
+                    new Vector3(eventData.position.x, eventData.position.y, distanceToCamera * 0.8f));
             }
         }
     }

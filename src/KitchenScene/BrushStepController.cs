@@ -220,7 +220,7 @@ namespace KitchenScene
             targetCollider.size = new Vector3(0.6f, 0.6f, 0.6f);
 
 
-            panelController.LoadIngredients(ingredientNameList, ingredientCount, new Collider[] { targetCollider }, onDragDropAction: (extraIngredientTransform, colliderCount, elementIndex, targetTrans) =>
+            panelController.LoadIngredients(ingredientNameList, ingredientCount, new Collider[] { targetCollider }, isDragUI: false, ingredientInstantiateCallBack: null, ingredientDragCallBack: null, ingredientDropCallBack: (extraIngredientTransform, colliderCount, elementIndex, targetTrans) =>
             {
                 extraIngredientTransform.SetParent(generalParent);
                 // Parks the dragged item far above the scene; only its children are used, as the
@@ -239,7 +239,7 @@ namespace KitchenScene
                 breadExtraIngredientController.RandomDrop();
 
                 BakingCommon.Singleton<SoundManager>.Instance.PlaySound("07005", 0f, true, false, false);
-            }, onBrushStepFinishedCheck: true);
+            });
 
             yield return new WaitForSeconds(0.5f);
 
@@ -339,7 +339,7 @@ namespace KitchenScene
 
                 trans1.name = nameString;
 
-                trans1.gameObject.AddComponent<DonutController>();
+                trans1.gameObject.AddComponent<DonutController>().donutIndex = index;
                 trans1.GetComponent<Collider>().enabled = true;
 
 
@@ -439,7 +439,7 @@ namespace KitchenScene
             var candyTransformList = new List<List<Transform>>();
             var isDragEnd = false;
 
-            extraIngredientPanelController.LoadIngredients(ingredientNameList, ingredientCount, colliderList, onClickDownAction: (uiElementController) =>
+            extraIngredientPanelController.LoadIngredients(ingredientNameList, ingredientCount, colliderList, isDragUI: false, ingredientInstantiateCallBack: (uiElementController) =>
             {
                 var list = new List<Transform>();
                 // Starts at 1 because child 0 of the model is the candy jar, read in the
@@ -449,15 +449,14 @@ namespace KitchenScene
                 {
                     list.Add(uiElementController.modelTransform.GetChild(i));
                 }
-                // Lists are appended per click, so candyTransformList is indexed by click order;
-                // the drag callback indexes it with elementIndex, which only lines up when clicks
-                // and element indices match.
+                // The panel calls this once per element as it loads them, in element order, so
+                // candyTransformList is indexed by the element index the drag callback reads.
                 candyTransformList.Add(list);
-            }, onDragDropAction: (trans, int1, int2, trans2) =>
+            }, ingredientDropCallBack: (trans, int1, int2, trans2) =>
             {
                 GameObject.Destroy(trans.gameObject);
                 extraIngredientPanelController.OpenPanel(0.2f);
-            }, onColliderDragAction: (ingredientParentTransform, colliderIndex, elementIndex) =>
+            }, ingredientDragCallBack: (ingredientParentTransform, colliderIndex, elementIndex) =>
             {
                 var controller = ingredientParentTransform.modelTransform.GetChild(0).GetComponent<ExtraIngredientCandyJarController>();
                 isDragEnd = true;
@@ -495,7 +494,7 @@ namespace KitchenScene
                         target.gameObject.AddComponent<ExtraIngredientCandyController>().StartFalling(target.localPosition, pos);
                     }
                 }
-            }, onBrushStepFinishedCheck: true);
+            });
 
             yield return new WaitForSeconds(0.5f);
 

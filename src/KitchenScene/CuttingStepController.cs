@@ -826,14 +826,14 @@ namespace KitchenScene
                 }
 
                 // Add effects
-                Transform newEffectModel = GameObject.Instantiate(ingredientModelList[UnityEngine.Random.Range(0, ingredientModelList.Count - 1)]).transform;
+                Transform newEffectModel = GameObject.Instantiate(ingredientModelList[UnityEngine.Random.Range(0, ingredientModelList.Count)]).transform;
                 newEffectModel.parent = shredderModel;
                 newEffectModel.localPosition = new Vector3(-0.003f, -0.045f, -0.058f);
                 newEffectModel.localScale = Vector3.one * 0.5f;
                 newEffectModel.localEulerAngles = new Vector3(48f, -19f, -95f);
                 newEffectModel.GetComponent<Rigidbody>().isKinematic = false;
 
-                newEffectModel = GameObject.Instantiate(ingredientModelList[UnityEngine.Random.Range(0, ingredientModelList.Count - 1)]).transform;
+                newEffectModel = GameObject.Instantiate(ingredientModelList[UnityEngine.Random.Range(0, ingredientModelList.Count)]).transform;
                 newEffectModel.parent = shredderModel;
                 newEffectModel.localPosition = new Vector3(0.005f, -0.018f, -0.078f);
                 newEffectModel.localScale = Vector3.one * 0.5f;

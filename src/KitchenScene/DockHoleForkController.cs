@@ -152,6 +152,7 @@ namespace KitchenScene
                             OnDockedEnd.Invoke();
                         }
                     }
+                    return;
                 }
             }
 

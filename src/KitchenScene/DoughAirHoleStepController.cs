@@ -198,7 +198,7 @@ namespace KitchenScene
 
             mainCameraController.SwitchPhysicsRaycaster(true);
             uiCanvasController.indicationPanelController.StartArrowIndication(mainCameraController.camera.WorldToScreenPoint(dockHoleForkController.transform.position), Vector3.zero,
-                new Vector3(1, -1, 1), new Vector2(0, uiCanvasController.canvasSize.y * 0.1f));
+                new Vector3(1, -1, 1), new Vector2(0, uiCanvasController.canvasSize.y * 0.1f), true, true);
 
 
 

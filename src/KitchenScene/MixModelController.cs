@@ -41,6 +41,18 @@ namespace KitchenScene
         }
 
         /// <summary>
+        /// The button's indication comes back once the countdown after a release has run out,
+        /// while mixing is still allowed and the button is not held.
+        /// </summary>
+        void TurnOnButtonIndicationEffect()
+        {
+            if (allowMixng && !IsMixing)
+            {
+                SwitchEffect.Play();
+            }
+        }
+
+        /// <summary>
         /// 开始搅拌前的动画
         /// </summary>
         public void PreMixing()

@@ -82,7 +82,7 @@ namespace KitchenScene
                 food.localScale = foodScale;
                 bakingTweeners = foodParent.GetChild(0).GetComponent<IBakingModel>().InitBakingTweener(bakingTime);
             }
-            else if (GlobalGameState.currentDessertType == GlobalGameState.DessertType.DIYFood)
+            else if (false) // DIY food: no dessert of this version is one
             {
                 bakingTweeners = new List<LDFWTweenBase>();
                 for (int i = 0; i < foodParent.childCount; i++)

@@ -260,7 +260,7 @@ namespace KitchenScene
                         SoundManager.Instance.PlaySound("06002");
                         extraIngredientPanelController.OpenPanel();
                     }
-                });
+                }, null);
                 yield return new WaitForSeconds(0.5f);
                 mainCameraController.SwitchPhysicsRaycaster(true);
                 extraIngredientPanelController.OpenPanel();
@@ -745,7 +745,7 @@ namespace KitchenScene
                             currentExtraIngredientResult.gameObject.AddComponent<LDFWTweenScale>().
                             InitAutoDestroyComponent(Vector3.zero, Vector3.one, 0.5f, 0, true, true);
                     });
-                });
+                }, null);
             yield return new WaitForSeconds(0.5f);
             extraIngredientPanelController.OpenPanel(0.2f);
             // The step goes on once the first fruit result exists.

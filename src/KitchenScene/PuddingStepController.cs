@@ -153,12 +153,12 @@ namespace KitchenScene
                                 if (puddingParent.childCount < puddingControllerList.Length)
                                 {
                                     extraIngredientPanelController.OpenPanel(0.2f);
-                                    extraIngredientPanelController.SwitchUserOperationFlagExcept();
+                                    extraIngredientPanelController.SwitchUserOperationFlagExcept(-1, true);
                                 }
                             }))
                         as LDFWTweenEmpty
                         ;
-                });
+                }, null);
             yield return new WaitForSeconds(0.5f);
             yield return new WaitForSeconds(1f);
             mainCameraController.MoveToPuddingExtraIngredientCamera();
@@ -292,7 +292,7 @@ namespace KitchenScene
                     yield return null;
                 }
 
-                mainCameraController.SwitchPhysicsRaycaster();
+                mainCameraController.SwitchPhysicsRaycaster(false);
                 yield return new WaitForSeconds(0.5f);
                 ldfwTweenOperator.Init(puddingParent.localEulerAngles,
                     puddingParent.localEulerAngles + new Vector3(0, 360f / puddingNumber, 0), 0.2f, 0f, true);
@@ -300,7 +300,7 @@ namespace KitchenScene
                 yield return new WaitForSeconds(0.3f);
             }
 
-            mainCameraController.SwitchPhysicsRaycaster();
+            mainCameraController.SwitchPhysicsRaycaster(false);
             puddingBowlController.gameObject.AddComponent<LDFWTweenPosition>()
                 .InitAutoDestroyComponent(puddingBowlController.transform.localPosition,
                     new Vector3(-1, 0.540f, 0.385f), 0.5f);

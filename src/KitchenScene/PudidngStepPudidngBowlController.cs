@@ -51,7 +51,7 @@ namespace KitchenScene
         {
             if (canDrag && isDragging)
             {
-                SwitchPouringParticlesAndSound();
+                SwitchPouringParticlesAndSound(false);
                 OnPointerUpPausePouring();
                 animator.SetTrigger("Putdown");
             }

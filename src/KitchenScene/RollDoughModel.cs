@@ -34,7 +34,7 @@ namespace KitchenScene
             // Each call adds a new scale tween component to doughBox, so repeated resets stack
             // components on it.
             LDFWTweenScale ldfwTweenScale = doughBox.gameObject.AddComponent<LDFWTweenScale>().Init(doughBox.localScale,
-                new Vector3(2, 1, 2), durarion, 0f, false);
+                new Vector3(2, 1, 2), durarion, 0f, false) as LDFWTweenScale;
             return ldfwTweenScale;
         }
 

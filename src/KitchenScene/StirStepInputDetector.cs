@@ -57,7 +57,7 @@ namespace KitchenScene
                 }
                 if (draggingAudioSource != null)
                 {
-                    if (!draggingAudioSource.isPlaying)
+                    if (draggingAudioSource.isPlaying)
                     {
                         draggingAudioSource.Stop();
                     }

@@ -37,7 +37,9 @@ namespace DG.Tweening
         internal bool nested;
         internal bool started;
         internal bool completed;
-        float elapsed;
+        // Summed in double like the engine's clock, so a tween ends on the frame that a WaitForSeconds
+        // of the same length started with it does.
+        double elapsed;
 
         internal abstract float Duration { get; }
 
@@ -65,7 +67,7 @@ namespace DG.Tweening
             {
                 return;
             }
-            Goto(elapsed - delay);
+            Goto((float)(elapsed - delay));
             if (completed)
             {
                 active = false;
@@ -279,14 +281,15 @@ namespace DG.Tweening
         }
     }
 
-    // Advances every running top-level tween once per frame, after the coroutines.
+    // Advances every running top-level tween once per frame, in the Update phase (before the
+    // coroutines), as the library's normal update does.
     internal static class TweenManager
     {
         static readonly List<Tween> tweens = new List<Tween>();
 
         static TweenManager()
         {
-            Engine.AfterUpdate += Update;
+            Engine.Updating += Update;
             Engine.Resetting += tweens.Clear;
         }
 

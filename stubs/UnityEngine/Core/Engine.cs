@@ -33,7 +33,9 @@ namespace UnityEngine
         internal static bool inFrame;
         internal static bool inEndOfFrame;
 
-        // Raised once per frame after Update and the coroutines, before LateUpdate (tweens run here).
+        // Raised in the Update phase, after the behaviours' Update and before the coroutines (tweens run here).
+        public static event Action Updating;
+        // Raised once per frame after Update and the coroutines, before LateUpdate.
         public static event Action AfterUpdate;
 
         // Raised by Reset after every object is gone; other stand-ins clear their state here.
@@ -58,6 +60,7 @@ namespace UnityEngine
                     }
                 }
                 SendToStarted("Update");
+                Raise(Updating);
                 RunCoroutines(false);
                 RunInvokes();
                 Raise(AfterUpdate);

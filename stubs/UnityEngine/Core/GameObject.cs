@@ -51,6 +51,12 @@ namespace UnityEngine
             get { return transformValue; }
         }
 
+        // The object itself.
+        public GameObject gameObject
+        {
+            get { return this; }
+        }
+
         public string tag { get; set; } = "Untagged";
 
         public int layer { get; set; }

@@ -22,5 +22,11 @@ namespace UnityEngine
             localPoint = rect.InverseTransformPoint(world);
             return true;
         }
+
+        // The screen point of a world point seen by the camera; with none, the world point's x and y.
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
+        {
+            return cam != null ? (Vector2)cam.WorldToScreenPoint(worldPoint) : new Vector2(worldPoint.x, worldPoint.y);
+        }
     }
 }

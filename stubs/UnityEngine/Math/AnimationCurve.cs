@@ -33,7 +33,6 @@ namespace UnityEngine
             }
         }
         public int length { get { return _keys.Count; } }
-        public Keyframe this[int index] { get { return _keys[index]; } }
 
         public int AddKey(Keyframe key)
         {
@@ -48,13 +47,6 @@ namespace UnityEngine
             }
             _keys.Add(key);
             return _keys.Count - 1;
-        }
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-        public void RemoveKey(int index) { _keys.RemoveAt(index); }
-        public int MoveKey(int index, Keyframe key)
-        {
-            _keys.RemoveAt(index);
-            return AddKey(key);
         }
 
         // Outside the keyed range the end values hold (clamped wrap).
@@ -80,15 +72,6 @@ namespace UnityEngine
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
             float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
         }
     }
 }

@@ -26,13 +26,8 @@ namespace UnityEngine
         public float distance { get { return _distance; } set { _distance = value; } }
         public Plane flipped { get { return new Plane(-_normal, -_distance); } }
 
-        public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint) { this = new Plane(inNormal, inPoint); }
-        public void Set3Points(Vector3 a, Vector3 b, Vector3 c) { this = new Plane(a, b, c); }
-        public void Flip() { _normal = -_normal; _distance = -_distance; }
         public float GetDistanceToPoint(Vector3 p) { return Vector3.Dot(_normal, p) + _distance; }
         public bool GetSide(Vector3 p) { return GetDistanceToPoint(p) > 0f; }
-        public bool SameSide(Vector3 a, Vector3 b) { return GetSide(a) == GetSide(b); }
-        public Vector3 ClosestPointOnPlane(Vector3 p) { return p - _normal * GetDistanceToPoint(p); }
 
         // Distance along the ray to the plane; false when parallel or behind (then enter is the negative distance, or 0).
         public bool Raycast(Ray ray, out float enter)

@@ -64,7 +64,6 @@ namespace UnityEngine
             return from.x * to.y - from.y * to.x < 0f ? -a : a;
         }
         public static Vector2 Reflect(Vector2 dir, Vector2 normal) { return dir - 2f * Dot(normal, dir) * normal; }
-        public static Vector2 Perpendicular(Vector2 v) { return new Vector2(-v.y, v.x); }
         public static Vector2 ClampMagnitude(Vector2 v, float maxLength)
         {
             float s = v.sqrMagnitude;
