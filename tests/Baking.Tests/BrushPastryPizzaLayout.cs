@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using KitchenScene;
 using LDFW.Tweener;
 using UnityEngine;
@@ -32,7 +31,7 @@ namespace Baking.Tests
                 Aim(station, new Vector3(0f, 1.0f, -0.9f), new Vector3(0f, 0.05f, -0.05f));
             }
             foreach (var station in new[] { c.cakeBrushOperation1, c.cakeBrushOperation2, c.cakeSlide, c.cakePastryMold,
-                         c.cakeExtraIngredient, c.cakeDisplay, c.eggTartMolding, c.cookieExtraIngredient,
+                         c.cakeExtraIngredient, c.cakeDisplay, c.cookieExtraIngredient,
                          c.pastryMoldGunAddIngredient, c.pastryMoldGunOperation, c.pastryMoldGunOperationEggTart })
             {
                 Aim(station, new Vector3(0f, 1.2f, -0.8f), new Vector3(0f, 0.25f, 0.1f));
@@ -49,6 +48,16 @@ namespace Baking.Tests
         public static CookingController Cooking(KitchenSceneFixture kitchen)
         {
             return kitchen.gameManager.cookingProcessController.GetComponent<CookingController>();
+        }
+
+        /// <summary>
+        /// The step (or part) once the cooking has come to it.
+        /// </summary>
+        public static T Await<T>() where T : Object
+        {
+            T found = null;
+            MixStirBoilLayout.Until(() => (found = Object.FindObjectOfType<T>()) != null, 20f, typeof(T).Name + " in the scene");
+            return found;
         }
 
         public static bool RaycasterOn()
@@ -110,12 +119,20 @@ namespace Baking.Tests
             foreach (var name in names)
             {
                 var donut = Part(result, name, Vector3.zero);
-                Surface(donut, Flat(Vector3.right, Vector3.forward, Vector3.up, 0.1f, 0.03f));
+                DrawnDonut(donut);
                 donut.gameObject.AddComponent<BoxCollider>();
                 donut.gameObject.AddComponent<Rigidbody>();
             }
             result.gameObject.SetActive(true);
             return result;
+        }
+
+        /// <summary>
+        /// A donut's mesh (texture coordinates in both channels, as the chocolate takes the second) and renderer.
+        /// </summary>
+        public static void DrawnDonut(Transform donut)
+        {
+            Surface(donut, Flat(Vector3.right, Vector3.forward, Vector3.up, 0.1f, 0.03f));
         }
 
         /// <summary>
@@ -211,11 +228,7 @@ namespace Baking.Tests
         /// </summary>
         public static Transform EggTarts()
         {
-            var plane = Prefab(Dir + "Ingredients/EggTartPastryMoldsIngredient");
-            var rise = plane.AddComponent<LDFWTweenPosition>();
-            rise.fromValue = new Vector3(0f, 0.02f, 0f);
-            rise.toValue = new Vector3(0f, 0.0455f, 0f);
-
+            EggTartFilling();
             var result = KitchenSceneFixture.Inactive("PastryResult").transform;
             for (int i = 0; i < 6; i++)
             {
@@ -223,6 +236,17 @@ namespace Baking.Tests
             }
             result.gameObject.SetActive(true);
             return result;
+        }
+
+        /// <summary>
+        /// The filling the gun pipes into each egg tart, rising as the tart fills.
+        /// </summary>
+        public static void EggTartFilling()
+        {
+            var plane = Prefab(Dir + "Ingredients/EggTartPastryMoldsIngredient");
+            var rise = plane.AddComponent<LDFWTweenPosition>();
+            rise.fromValue = new Vector3(0f, 0.02f, 0f);
+            rise.toValue = new Vector3(0f, 0.0455f, 0f);
         }
 
         /// <summary>
@@ -579,7 +603,7 @@ namespace Baking.Tests
         /// </summary>
         public static void PlayBreadBrush(KitchenSceneFixture kitchen)
         {
-            var general = MixStirBoilLayout.Live<BrushStepController>().transform.Find("GeneralParent");
+            var general = Await<BrushStepController>().transform.Find("GeneralParent");
             var bread = general.Find("ResultParent");
             var brush = general.Find("ChocolateBowl/Brush");
             MixStirBoilLayout.Until(() => bread.childCount == 2 && RaycasterOn(), 5f, "the bread ready to brush");
@@ -595,7 +619,7 @@ namespace Baking.Tests
         /// </summary>
         public static void PlayDonutBrush(KitchenSceneFixture kitchen, int jar)
         {
-            var general = MixStirBoilLayout.Live<BrushStepController>().transform.Find("GeneralParent");
+            var general = Await<BrushStepController>().transform.Find("GeneralParent");
             var plate = general.Find("ResultParent");
             var brush = general.Find("ChocolateBowl/Brush");
             MixStirBoilLayout.Until(() => plate.childCount == 5 && plate.GetChild(4).GetComponent<DonutBrushIngredientController>() != null, 5f, "the donuts ready to brush");
@@ -638,7 +662,7 @@ namespace Baking.Tests
         /// </summary>
         public static void PlayPastryMolds(KitchenSceneFixture kitchen)
         {
-            var step = MixStirBoilLayout.Live<PastryMoldsStepController>().transform;
+            var step = Await<PastryMoldsStepController>().transform;
             if (GlobalGameState.currentDessertType == DessertType.Cookie)
             {
                 DropMoulds(kitchen, step.Find("GeneralParent/PastryParent"), 6);
@@ -686,7 +710,7 @@ namespace Baking.Tests
         /// </summary>
         public static void PlayCakeMolds(KitchenSceneFixture kitchen, int ornament)
         {
-            var step = MixStirBoilLayout.Live<PastryMoldsStepController>().transform;
+            var step = Await<PastryMoldsStepController>().transform;
             var general = step.Find("GeneralParent");
             var tray = general.Find("PastryParent");
             var arrow = general.Find("CakeCreamSpinArrow");
@@ -712,7 +736,7 @@ namespace Baking.Tests
         /// </summary>
         public static void PlayPizza(KitchenSceneFixture kitchen)
         {
-            var step = MixStirBoilLayout.Live<PizzaStepController>();
+            var step = Await<PizzaStepController>();
             var general = step.transform.Find("GeneralParent");
             MixStirBoilLayout.Until(() => step.brushController.selfCollider.enabled && RaycasterOn(), 5f, "the egg brush ready");
             Stroke(step.brushController.transform, general.Find("EggParent").Cast<Transform>().Select(s => s.position).ToArray());

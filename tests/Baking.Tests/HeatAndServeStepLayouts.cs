@@ -116,7 +116,7 @@ namespace Baking.Tests
         }
 
         /// <summary>
-        /// Keeps the pressed pointer moving, 20 px around a circle each frame, for the given seconds
+        /// Keeps the pressed pointer moving round a 60 px circle, a step each frame, for the given seconds
         /// or until stop holds.
         /// </summary>
         public static void Stir(float seconds, Func<bool> stop = null)

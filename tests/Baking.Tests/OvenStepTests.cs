@@ -1,6 +1,5 @@
 using KitchenScene;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 using static Baking.Tests.HeatAndServeStepLayouts;
 
