@@ -423,6 +423,9 @@ namespace KitchenScene
             targetTransform.localScale = Vector3.one;
             targetTransform.localEulerAngles = Vector3.zero;
 
+            var targetCollider = targetTransform.gameObject.AddComponent<BoxCollider>();
+            targetCollider.size = new Vector3(0.6f, 0.6f, 0.6f);
+
             var colliderList = new Collider[resultParent.childCount];
             var brushStepPastryControllerList = new BrushStepPastryController[resultParent.childCount];
 
@@ -435,6 +438,7 @@ namespace KitchenScene
                 yield return null;
                 colliderList[i] = resultParent.GetChild(i).gameObject.AddComponent<BoxCollider>();
                 brushStepPastryControllerList[i] = resultParent.GetChild(i).gameObject.AddComponent<BrushStepPastryController>();
+                brushStepPastryControllerList[i].Init(targetCollider, null);
             }
             var candyTransformList = new List<List<Transform>>();
             var isDragEnd = false;

@@ -51,7 +51,7 @@ namespace KitchenScene
                 // toppings.
                 if (meshCollier.Raycast(ray, out hitInfo, extends.y * 3))
                 {
-                    Transform target = Object.Instantiate<GameObject>(this.extraIngredientList[Random.Range(0, this.extraIngredientList.Length - 1)].gameObject, new Vector3(0, 100, 0), Quaternion.identity).transform;
+                    Transform target = Object.Instantiate<GameObject>(this.extraIngredientList[Random.Range(0, this.extraIngredientList.Length)].gameObject, new Vector3(0, 100, 0), Quaternion.identity).transform;
                     target.SetParent(meshCollier.transform);
                     target.localEulerAngles = new Vector3(90, 0, Random.Range(0, 360));
                     target.localScale = Vector3.one * 0.3f;

@@ -136,13 +136,13 @@ namespace Baking.Tests
         }
 
         /// <summary>
-        /// The nut tray elements of the bread: one nut model each.
+        /// The nut tray elements of the bread: two nut models each, dropped at random.
         /// </summary>
         public static void Nuts()
         {
             foreach (var name in CommonFunctions.GetBreadNutList())
             {
-                PanelElement(Dir + "ExtraIngredientStep/Nuts/" + name, "Nut");
+                PanelElement(Dir + "ExtraIngredientStep/Nuts/" + name, "Nut", "NutHalf");
             }
         }
 

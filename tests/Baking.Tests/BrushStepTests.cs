@@ -21,6 +21,7 @@ namespace Baking.Tests
         [Fact]
         public void BreadIsBrushedOnBothSidesToItsTargetsThenTakesTheDroppedNuts()
         {
+            Random.InitState(7);
             var kitchen = KitchenSceneFixture.Load();
             Layout.AimStations(kitchen);
             Layout.BrushStep();
@@ -54,9 +55,13 @@ namespace Baking.Tests
             var result = cooking.stepResultTransform;
             Assert.Equal("BreadBakingResult(Clone)", result.name);
             Assert.Equal(2, result.childCount);
+            // Every nut model of the dropped element can land, the last one too.
+            var nuts = result.Cast<Transform>().SelectMany(half => half.Cast<Transform>()).Select(nut => nut.name).ToList();
+            Assert.Contains("Nut(Clone)", nuts);
+            Assert.Contains("NutHalf(Clone)", nuts);
             foreach (Transform half in result)
             {
-                Assert.InRange(half.Cast<Transform>().Count(nut => nut.name == "Nut(Clone)"), 1, 4);
+                Assert.InRange(half.Cast<Transform>().Count(nut => nut.name.StartsWith("Nut")), 1, 4);
                 Assert.Null(half.GetComponent<MeshCollider>());
             }
         }
