@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public enum HideFlags
     {
-        None = 0,
         HideAndDontSave = 61,
     }
 
@@ -106,11 +105,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Clone(original, null, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Clone(original, parent, false, Vector3.zero, Quaternion.identity);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object

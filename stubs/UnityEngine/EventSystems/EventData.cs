@@ -9,18 +9,15 @@ namespace UnityEngine.EventSystems
 
         public EventSystem eventSystem { get; private set; }
         public bool used { get; private set; }
-        public void Use() { used = true; }
         public void Reset() { used = false; }
-        public GameObject selectedObject { get; set; }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public enum InputButton { Left = 0 }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { eligibleForClick = false; useDragThreshold = true; }
 
-        public int pointerId { get; set; }
         public InputButton button { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
@@ -37,8 +34,6 @@ namespace UnityEngine.EventSystems
         public bool dragging { get; set; }
         public int clickCount { get; set; }
         public float clickTime { get; set; }
-        public Camera enterEventCamera { get { return pointerCurrentRaycast.module != null ? pointerCurrentRaycast.module.eventCamera : null; } }
-        public Camera pressEventCamera { get { return pointerPressRaycast.module != null ? pointerPressRaycast.module.eventCamera : null; } }
         public bool IsPointerMoving() { return delta.sqrMagnitude > 0f; }
     }
 
@@ -50,7 +45,5 @@ namespace UnityEngine.EventSystems
         public Vector3 worldPosition;
         public Vector3 worldNormal;
         public Vector2 screenPosition;
-        public bool isValid { get { return module != null && gameObject != null; } }
-        public void Clear() { this = default(RaycastResult); }
     }
 }

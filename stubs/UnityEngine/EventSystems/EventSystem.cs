@@ -38,8 +38,6 @@ namespace UnityEngine.EventSystems
             if (s_Current == this) s_Current = null;
         }
 
-        public GameObject currentSelectedGameObject { get; private set; }
-
         // Host API ---------------------------------------------------------------------------------
 
         // Button 0 goes down at screenPos: enter, then pointer-down to the hit object or its nearest parent

@@ -32,7 +32,6 @@ namespace UnityEngine
                 _keys.Sort((a, b) => a.time.CompareTo(b.time));
             }
         }
-        public int length { get { return _keys.Count; } }
 
         public int AddKey(Keyframe key)
         {

@@ -26,45 +26,7 @@ namespace UnityEngine
             Encapsulate(b.min);
             Encapsulate(b.max);
         }
-        public bool Contains(Vector3 p)
-        {
-            Vector3 mn = min, mx = max;
-            return p.x >= mn.x && p.x <= mx.x && p.y >= mn.y && p.y <= mx.y && p.z >= mn.z && p.z <= mx.z;
-        }
 
-        public bool IntersectRay(Ray ray) { return IntersectRay(ray, out float d); }
-        // Slab test; distance is where the ray enters the box (negative when the origin is inside).
-        public bool IntersectRay(Ray ray, out float distance)
-        {
-            Vector3 o = ray.origin, d = ray.direction, mn = min, mx = max;
-            float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-            for (int i = 0; i < 3; i++)
-            {
-                if (Math.Abs(d[i]) < 1e-12f)
-                {
-                    if (o[i] < mn[i] || o[i] > mx[i])
-                    {
-                        distance = 0f;
-                        return false;
-                    }
-                    continue;
-                }
-                float t1 = (mn[i] - o[i]) / d[i], t2 = (mx[i] - o[i]) / d[i];
-                if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
-                if (t1 > tmin) tmin = t1;
-                if (t2 < tmax) tmax = t2;
-            }
-            if (tmin > tmax || tmax < 0f)
-            {
-                distance = 0f;
-                return false;
-            }
-            distance = tmin;
-            return true;
-        }
-
-        public static bool operator ==(Bounds a, Bounds b) { return a._center == b._center && a._extents == b._extents; }
-        public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
         public bool Equals(Bounds o) { return _center.Equals(o._center) && _extents.Equals(o._extents); }
         public override bool Equals(object o) { return o is Bounds b && Equals(b); }
         public override int GetHashCode() { return _center.GetHashCode() ^ (_extents.GetHashCode() << 2); }

@@ -68,37 +68,6 @@ namespace UnityEngine
             return m;
         }
 
-        public Matrix4x4 inverse { get { return Inverse(this); } }
-        // Inverse by cofactors (2x2 sub-determinants of the top and bottom row pairs).
-        public static Matrix4x4 Inverse(Matrix4x4 m)
-        {
-            float s0 = m.m00 * m.m11 - m.m10 * m.m01, s1 = m.m00 * m.m12 - m.m10 * m.m02, s2 = m.m00 * m.m13 - m.m10 * m.m03;
-            float s3 = m.m01 * m.m12 - m.m11 * m.m02, s4 = m.m01 * m.m13 - m.m11 * m.m03, s5 = m.m02 * m.m13 - m.m12 * m.m03;
-            float c5 = m.m22 * m.m33 - m.m32 * m.m23, c4 = m.m21 * m.m33 - m.m31 * m.m23, c3 = m.m21 * m.m32 - m.m31 * m.m22;
-            float c2 = m.m20 * m.m33 - m.m30 * m.m23, c1 = m.m20 * m.m32 - m.m30 * m.m22, c0 = m.m20 * m.m31 - m.m30 * m.m21;
-            float det = s0 * c5 - s1 * c4 + s2 * c3 + s3 * c2 - s4 * c1 + s5 * c0;
-            if (Math.Abs(det) < 1e-30f) return new Matrix4x4();
-            float k = 1f / det;
-            Matrix4x4 r = new Matrix4x4();
-            r.m00 = (m.m11 * c5 - m.m12 * c4 + m.m13 * c3) * k;
-            r.m01 = (-m.m01 * c5 + m.m02 * c4 - m.m03 * c3) * k;
-            r.m02 = (m.m31 * s5 - m.m32 * s4 + m.m33 * s3) * k;
-            r.m03 = (-m.m21 * s5 + m.m22 * s4 - m.m23 * s3) * k;
-            r.m10 = (-m.m10 * c5 + m.m12 * c2 - m.m13 * c1) * k;
-            r.m11 = (m.m00 * c5 - m.m02 * c2 + m.m03 * c1) * k;
-            r.m12 = (-m.m30 * s5 + m.m32 * s2 - m.m33 * s1) * k;
-            r.m13 = (m.m20 * s5 - m.m22 * s2 + m.m23 * s1) * k;
-            r.m20 = (m.m10 * c4 - m.m11 * c2 + m.m13 * c0) * k;
-            r.m21 = (-m.m00 * c4 + m.m01 * c2 - m.m03 * c0) * k;
-            r.m22 = (m.m30 * s4 - m.m31 * s2 + m.m33 * s0) * k;
-            r.m23 = (-m.m20 * s4 + m.m21 * s2 - m.m23 * s0) * k;
-            r.m30 = (-m.m10 * c3 + m.m11 * c1 - m.m12 * c0) * k;
-            r.m31 = (m.m00 * c3 - m.m01 * c1 + m.m02 * c0) * k;
-            r.m32 = (-m.m30 * s3 + m.m31 * s1 - m.m32 * s0) * k;
-            r.m33 = (m.m20 * s3 - m.m21 * s1 + m.m22 * s0) * k;
-            return r;
-        }
-
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
         {
             Matrix4x4 r = new Matrix4x4();
@@ -107,37 +76,7 @@ namespace UnityEngine
                     r[i, j] = a[i, 0] * b[0, j] + a[i, 1] * b[1, j] + a[i, 2] * b[2, j] + a[i, 3] * b[3, j];
             return r;
         }
-        public static Vector4 operator *(Matrix4x4 m, Vector4 v)
-        {
-            return new Vector4(
-                m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-                m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-                m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-                m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
-        }
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            Vector4 r = this * new Vector4(p.x, p.y, p.z, 1f);
-            float w = r.w == 0f ? 1f : 1f / r.w;
-            return new Vector3(r.x * w, r.y * w, r.z * w);
-        }
-        public Vector3 MultiplyPoint3x4(Vector3 p)
-        {
-            return new Vector3(
-                m00 * p.x + m01 * p.y + m02 * p.z + m03,
-                m10 * p.x + m11 * p.y + m12 * p.z + m13,
-                m20 * p.x + m21 * p.y + m22 * p.z + m23);
-        }
-        public Vector3 MultiplyVector(Vector3 v)
-        {
-            return new Vector3(
-                m00 * v.x + m01 * v.y + m02 * v.z,
-                m10 * v.x + m11 * v.y + m12 * v.z,
-                m20 * v.x + m21 * v.y + m22 * v.z);
-        }
 
-        public static bool operator ==(Matrix4x4 a, Matrix4x4 b) { return a.Equals(b); }
-        public static bool operator !=(Matrix4x4 a, Matrix4x4 b) { return !a.Equals(b); }
         public bool Equals(Matrix4x4 o)
         {
             for (int i = 0; i < 16; i++) if (this[i] != o[i]) return false;

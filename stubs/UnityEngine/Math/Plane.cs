@@ -11,23 +11,11 @@ namespace UnityEngine
             _normal = inNormal.normalized;
             _distance = -Vector3.Dot(_normal, inPoint);
         }
-        public Plane(Vector3 inNormal, float d)
-        {
-            _normal = inNormal.normalized;
-            _distance = d;
-        }
-        public Plane(Vector3 a, Vector3 b, Vector3 c)
-        {
-            _normal = Vector3.Cross(b - a, c - a).normalized;
-            _distance = -Vector3.Dot(_normal, a);
-        }
 
         public Vector3 normal { get { return _normal; } set { _normal = value; } }
         public float distance { get { return _distance; } set { _distance = value; } }
-        public Plane flipped { get { return new Plane(-_normal, -_distance); } }
 
         public float GetDistanceToPoint(Vector3 p) { return Vector3.Dot(_normal, p) + _distance; }
-        public bool GetSide(Vector3 p) { return GetDistanceToPoint(p) > 0f; }
 
         // Distance along the ray to the plane; false when parallel or behind (then enter is the negative distance, or 0).
         public bool Raycast(Ray ray, out float enter)

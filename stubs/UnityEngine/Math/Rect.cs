@@ -9,19 +9,12 @@ namespace UnityEngine
         float _x, _y, _w, _h;
 
         public Rect(float x, float y, float width, float height) { _x = x; _y = y; _w = width; _h = height; }
-        public Rect(Vector2 position, Vector2 size) { _x = position.x; _y = position.y; _w = size.x; _h = size.y; }
 
         public float x { get { return _x; } set { _x = value; } }
         public float y { get { return _y; } set { _y = value; } }
         public float width { get { return _w; } set { _w = value; } }
         public float height { get { return _h; } set { _h = value; } }
-        public Vector2 position { get { return new Vector2(_x, _y); } set { _x = value.x; _y = value.y; } }
         public Vector2 size { get { return new Vector2(_w, _h); } set { _w = value.x; _h = value.y; } }
-        public Vector2 center
-        {
-            get { return new Vector2(_x + _w / 2f, _y + _h / 2f); }
-            set { _x = value.x - _w / 2f; _y = value.y - _h / 2f; }
-        }
         public Vector2 min { get { return new Vector2(xMin, yMin); } set { xMin = value.x; yMin = value.y; } }
         public Vector2 max { get { return new Vector2(xMax, yMax); } set { xMax = value.x; yMax = value.y; } }
         public float xMin { get { return Math.Min(_x, _x + _w); } set { float m = xMax; _x = value; _w = m - _x; } }
@@ -29,11 +22,6 @@ namespace UnityEngine
         public float xMax { get { return Math.Max(_x, _x + _w); } set { _w = value - _x; } }
         public float yMax { get { return Math.Max(_y, _y + _h); } set { _h = value - _y; } }
 
-        public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
-        public bool Contains(Vector3 p) { return Contains(new Vector2(p.x, p.y)); }
-
-        public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
-        public static bool operator !=(Rect a, Rect b) { return !a.Equals(b); }
         public bool Equals(Rect o) { return _x == o._x && _y == o._y && _w == o._w && _h == o._h; }
         public override bool Equals(object o) { return o is Rect r && Equals(r); }
         public override int GetHashCode() { return _x.GetHashCode() ^ (_w.GetHashCode() << 2) ^ (_y.GetHashCode() >> 2) ^ (_h.GetHashCode() >> 1); }

@@ -8,16 +8,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
-        Space = 32,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
     }
 
     public static class Input
@@ -76,9 +67,7 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return Mouse(button).held; }
         public static bool GetMouseButtonDown(int button) { return Mouse(button).downFrame == Time.frameCount; }
         public static bool GetMouseButtonUp(int button) { return Mouse(button).upFrame == Time.frameCount; }
-        public static bool GetKey(KeyCode key) { return Key(key).held; }
         public static bool GetKeyDown(KeyCode key) { return Key(key).downFrame == Time.frameCount; }
-        public static bool GetKeyUp(KeyCode key) { return Key(key).upFrame == Time.frameCount; }
 
         public static void SetKey(KeyCode key, bool down) { Key(key).Set(down); }
 

@@ -77,8 +77,6 @@ namespace UnityEngine
     {
         int m_Mask;
 
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int mask) { return new LayerMask { m_Mask = mask }; }
 
@@ -102,19 +100,6 @@ namespace UnityEngine
                 }
             }
             return -1;
-        }
-
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : ""; }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int l = NameToLayer(n);
-                if (l >= 0) mask |= 1 << l;
-            }
-            return mask;
         }
     }
 }

@@ -16,6 +16,5 @@ namespace UnityEngine
         public Collider collider;
         public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
         public Transform transform { get { Rigidbody r = rigidbody; return r != null ? r.transform : collider != null ? collider.transform : null; } }
-        public GameObject gameObject { get { Transform t = transform; return t != null ? t.gameObject : null; } }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Animator, AnimatorStateInfo, StateMachineBehaviour and AnimatorControllerPlayable: parameters are kept; a trigger or Play moves the animator into the state of that name at its next update (after Update), calling the state behaviours the host added; nothing is animated.
+// Stand-in for Unity's Animator, AnimatorStateInfo, StateMachineBehaviour and AnimatorControllerPlayable: parameters are kept; a trigger moves the animator into the state of that name at its next update (after Update), calling the state behaviours the host added; nothing is animated.
 using System.Collections.Generic;
 using UnityEngine.Animations;
 
@@ -11,9 +11,6 @@ namespace UnityEngine
         internal float stateLength;
 
         public bool IsName(string stateName) { return stateName == name; }
-        public float length { get { return stateLength; } }
-        // A state of unknown length counts as done.
-        public float normalizedTime { get { return stateLength > 0f ? time / stateLength : 1f; } }
     }
 
     public class StateMachineBehaviour : ScriptableObject
@@ -37,11 +34,9 @@ namespace UnityEngine
         }
 
         // Runtime state is not carried over by Instantiate (a clone starts fresh, as in Unity).
-        [System.NonSerialized] Dictionary<string, float> floats = new Dictionary<string, float>();
         [System.NonSerialized] Dictionary<string, int> ints = new Dictionary<string, int>();
         [System.NonSerialized] Dictionary<string, bool> bools = new Dictionary<string, bool>();
         [System.NonSerialized] List<string> triggers = new List<string>();
-        [System.NonSerialized] string pendingPlay;
         [System.NonSerialized] AnimatorStateInfo state = new AnimatorStateInfo { name = "" };
         // The host's behaviours and state lengths stand for the controller asset; a clone gets its
         // own copies of the behaviours when it first uses them.
@@ -77,12 +72,8 @@ namespace UnityEngine
         public void SetTrigger(string name) { triggers.Remove(name); triggers.Add(name); }
         public void ResetTrigger(string name) { triggers.Remove(name); }
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
         public void SetInteger(string name, int value) { ints[name] = value; }
         public int GetInteger(string name) { int v; return ints.TryGetValue(name, out v) ? v : 0; }
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
-        public void Play(string stateName) { pendingPlay = stateName; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return state; }
 
         // Host side: a behaviour for the named state, or for every state when the name is null.
@@ -94,15 +85,6 @@ namespace UnityEngine
         // Host side: the state's clip length in seconds; the state then ends by itself after that
         // long (scaled by speed) and the animator goes back to the entry state "".
         public void SetStateLength(string stateName, float seconds) { lengths[stateName] = seconds; }
-
-        public T GetBehaviour<T>() where T : StateMachineBehaviour
-        {
-            foreach (KeyValuePair<string, StateMachineBehaviour> b in Behaviours)
-            {
-                if (b.Value is T t) return t;
-            }
-            return null;
-        }
 
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour
         {
@@ -178,13 +160,7 @@ namespace UnityEngine
 
         void Tick(float dt)
         {
-            if (pendingPlay != null)
-            {
-                string next = pendingPlay;
-                pendingPlay = null;
-                Enter(next);
-            }
-            else if (triggers.Count > 0)
+            if (triggers.Count > 0)
             {
                 string next = triggers[triggers.Count - 1];
                 triggers.Clear();

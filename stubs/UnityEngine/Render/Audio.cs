@@ -36,7 +36,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
 
         [System.NonSerialized] bool main;
@@ -44,10 +43,8 @@ namespace UnityEngine
         [System.NonSerialized] float delay;
         [System.NonSerialized] int startFrame = -1;
         [System.NonSerialized] float position;
-        [System.NonSerialized] List<float> oneShots = new List<float>();
 
-        public bool isPlaying { get { return (main && !paused) || oneShots.Count > 0; } }
-        public float time { get { return position; } set { position = value; } }
+        public bool isPlaying { get { return main && !paused; } }
 
         bool Usable { get { return isActiveAndEnabled; } }
 
@@ -76,23 +73,11 @@ namespace UnityEngine
         public void Play() { Begin(0f); }
         public void PlayDelayed(float delay) { Begin(delay); }
 
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            if (!Usable || clip == null)
-            {
-                return;
-            }
-            oneShots.Add(clip.length);
-            startFrame = Time.frameCount;
-            Track();
-        }
-
         public void Stop()
         {
             main = false;
             paused = false;
             position = 0f;
-            oneShots.Clear();
         }
 
         public void Pause()
@@ -128,11 +113,6 @@ namespace UnityEngine
         // it started); a looping one plays until stopped.
         void Advance(float dt)
         {
-            for (int i = oneShots.Count - 1; i >= 0; i--)
-            {
-                oneShots[i] -= dt * pitch;
-                if (oneShots[i] <= 0f) oneShots.RemoveAt(i);
-            }
             if (!main || paused)
             {
                 return;

@@ -25,12 +25,9 @@ namespace UnityEngine
         Dictionary<string, float> floats = new Dictionary<string, float>();
         Dictionary<string, Color> colors = new Dictionary<string, Color>();
         Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-        Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
         Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
-        HashSet<string> keywords = new HashSet<string>();
 
         public Shader shader;
-        public int renderQueue = 2000;
 
         public Material(Shader shader)
         {
@@ -53,13 +50,10 @@ namespace UnityEngine
         {
             name = source.name;
             shader = source.shader;
-            renderQueue = source.renderQueue;
             floats = new Dictionary<string, float>(source.floats);
             colors = new Dictionary<string, Color>(source.colors);
             textures = new Dictionary<string, Texture>(source.textures);
-            offsets = new Dictionary<string, Vector2>(source.offsets);
             scales = new Dictionary<string, Vector2>(source.scales);
-            keywords = new HashSet<string>(source.keywords);
         }
 
         protected internal override Object CloneAsset()
@@ -70,32 +64,17 @@ namespace UnityEngine
         }
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
         public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
         public void SetFloat(string property, float value) { floats[property] = value; }
         public float GetFloat(string property) { float v; return floats.TryGetValue(property, out v) ? v : 0f; }
         public void SetInt(string property, int value) { floats[property] = value; }
-        public int GetInt(string property) { return (int)GetFloat(property); }
         public void SetColor(string property, Color value) { colors[property] = value; }
         public Color GetColor(string property) { Color c; return colors.TryGetValue(property, out c) ? c : Color.clear; }
-        public void SetVector(string property, Vector4 value) { colors[property] = value; }
         public void SetTexture(string property, Texture value) { textures[property] = value; }
         public Texture GetTexture(string property) { Texture t; return textures.TryGetValue(property, out t) ? t : null; }
-        public void SetTextureOffset(string property, Vector2 value) { offsets[property] = value; }
-        public Vector2 GetTextureOffset(string property) { Vector2 v; return offsets.TryGetValue(property, out v) ? v : Vector2.zero; }
         public void SetTextureScale(string property, Vector2 value) { scales[property] = value; }
         public Vector2 GetTextureScale(string property) { Vector2 v; return scales.TryGetValue(property, out v) ? v : Vector2.one; }
-
-        public bool HasProperty(string property)
-        {
-            return floats.ContainsKey(property) || colors.ContainsKey(property) || textures.ContainsKey(property)
-                || offsets.ContainsKey(property) || scales.ContainsKey(property);
-        }
-
-        public void EnableKeyword(string keyword) { keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
 
         public bool SetPass(int pass) { return true; }
     }

@@ -7,10 +7,8 @@ namespace UnityEngine
     {
         Vector3[] verts = new Vector3[0];
         Vector3[] norms = new Vector3[0];
-        Vector4[] tans = new Vector4[0];
         Vector2[] uv0 = new Vector2[0];
         Vector2[] uv1 = new Vector2[0];
-        Color[] cols = new Color[0];
         List<int[]> subMeshes = new List<int[]> { new int[0] };
         Bounds box;
 
@@ -30,10 +28,8 @@ namespace UnityEngine
         {
             verts = (Vector3[])m.verts.Clone();
             norms = (Vector3[])m.norms.Clone();
-            tans = (Vector4[])m.tans.Clone();
             uv0 = (Vector2[])m.uv0.Clone();
             uv1 = (Vector2[])m.uv1.Clone();
-            cols = (Color[])m.cols.Clone();
             subMeshes = new List<int[]>();
             foreach (int[] t in m.subMeshes)
             {
@@ -48,10 +44,8 @@ namespace UnityEngine
             set { verts = (Vector3[])value.Clone(); RecalculateBounds(); }
         }
         public Vector3[] normals { get { return (Vector3[])norms.Clone(); } set { norms = (Vector3[])value.Clone(); } }
-        public Vector4[] tangents { get { return (Vector4[])tans.Clone(); } set { tans = (Vector4[])value.Clone(); } }
         public Vector2[] uv { get { return (Vector2[])uv0.Clone(); } set { uv0 = (Vector2[])value.Clone(); } }
         public Vector2[] uv2 { get { return (Vector2[])uv1.Clone(); } set { uv1 = (Vector2[])value.Clone(); } }
-        public Color[] colors { get { return (Color[])cols.Clone(); } set { cols = (Color[])value.Clone(); } }
         public int vertexCount { get { return verts.Length; } }
         public Bounds bounds { get { return box; } set { box = value; } }
 
@@ -90,20 +84,6 @@ namespace UnityEngine
             RecalculateBounds();
         }
 
-        public void SetVertices(List<Vector3> inVertices) { vertices = inVertices.ToArray(); }
-
-        public void Clear()
-        {
-            verts = new Vector3[0];
-            norms = new Vector3[0];
-            tans = new Vector4[0];
-            uv0 = new Vector2[0];
-            uv1 = new Vector2[0];
-            cols = new Color[0];
-            subMeshes = new List<int[]> { new int[0] };
-            box = new Bounds();
-        }
-
         public void RecalculateBounds()
         {
             if (verts.Length == 0)
@@ -118,31 +98,6 @@ namespace UnityEngine
                 mx = Vector3.Max(mx, v);
             }
             box = new Bounds((mn + mx) * 0.5f, mx - mn);
-        }
-
-        // Each vertex gets the area-weighted mean of the normals of the triangles that use it.
-        public void RecalculateNormals()
-        {
-            Vector3[] sum = new Vector3[verts.Length];
-            foreach (int[] t in subMeshes)
-            {
-                for (int i = 0; i + 2 < t.Length; i += 3)
-                {
-                    Vector3 n = Vector3.Cross(verts[t[i + 1]] - verts[t[i]], verts[t[i + 2]] - verts[t[i]]);
-                    sum[t[i]] += n;
-                    sum[t[i + 1]] += n;
-                    sum[t[i + 2]] += n;
-                }
-            }
-            for (int i = 0; i < sum.Length; i++)
-            {
-                sum[i] = sum[i].normalized;
-            }
-            norms = sum;
-        }
-
-        public void MarkDynamic()
-        {
         }
     }
 

@@ -1,15 +1,10 @@
 // Stand-in for Unity's ScrollRect (UnityEngine.UI): dragging moves the content inside the viewport with an elastic edge, inertia after release, normalized positions from the content and viewport rects; the drag handlers are called directly.
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        public class ScrollRectEvent : UnityEvent<Vector2>
-        {
-        }
-
         public RectTransform content;
         public RectTransform viewport;
         public bool horizontal = true;
@@ -17,7 +12,6 @@ namespace UnityEngine.UI
         public bool inertia = true;
         public float decelerationRate = 0.135f;
         public float elasticity = 0.1f;
-        [System.NonSerialized] public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 
         [System.NonSerialized] Vector2 speed;
         [System.NonSerialized] bool dragging;
@@ -25,11 +19,8 @@ namespace UnityEngine.UI
         [System.NonSerialized] Vector2 dragApplied;
         [System.NonSerialized] Vector2 frameMove;
 
-        public Vector2 velocity { get { return speed; } set { speed = value; } }
-
         RectTransform View { get { return viewport != null ? viewport : transform as RectTransform; } }
 
-        public float horizontalNormalizedPosition { get { return GetNormalized(0); } set { SetNormalized(0, value); } }
         public float verticalNormalizedPosition { get { return GetNormalized(1); } set { SetNormalized(1, value); } }
         public Vector2 normalizedPosition
         {
@@ -221,11 +212,7 @@ namespace UnityEngine.UI
             {
                 speed = Vector2.Lerp(speed, frameMove / dt, dt * 10f);
             }
-            if (frameMove != Vector2.zero)
-            {
-                frameMove = Vector2.zero;
-                onValueChanged.Invoke(normalizedPosition);
-            }
+            frameMove = Vector2.zero;
         }
     }
 }
