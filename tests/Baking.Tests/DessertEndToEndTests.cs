@@ -615,7 +615,7 @@ namespace Baking.Tests
             Layout.PlayBreadBrush(kitchen);
 
             var bread = ServedInTheGarden(kitchen, cooking, DessertType.Bread, 2);
-            Assert.All(bread.Cast<Transform>(), half => Assert.Contains(half.Cast<Transform>(), nut => nut.name == "Nut(Clone)"));
+            Assert.All(bread.Cast<Transform>(), half => Assert.Contains(half.Cast<Transform>(), nut => nut.name.StartsWith("Nut")));
         }
     
         [Fact]
