@@ -6,6 +6,7 @@ using LDFW.Tweener;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Object = UnityEngine.Object;
+using static Baking.Tests.KitchenSceneFixture;
 
 namespace Baking.Tests
 {
@@ -769,31 +770,6 @@ namespace Baking.Tests
         }
 
         // ---------------------------------------------------------------- building blocks
-
-        static GameObject Prefab(string path, params Type[] components)
-        {
-            var go = Engine.CreatePrefab(path.Substring(path.LastIndexOf('/') + 1), components);
-            Resources.Register(path, go);
-            return go;
-        }
-
-        /// <summary>
-        /// A child made first and given its components after, so none of them wakes in the asset.
-        /// </summary>
-        static Transform Part(Transform parent, string name, Vector3 localPosition)
-        {
-            var t = new GameObject(name).transform;
-            t.SetParent(parent, false);
-            t.localPosition = localPosition;
-            return t;
-        }
-
-        static BoxCollider Box(Transform t, Vector3 size)
-        {
-            var box = t.gameObject.AddComponent<BoxCollider>();
-            box.size = size;
-            return box;
-        }
 
         static void Surface(Transform t, Mesh mesh)
         {

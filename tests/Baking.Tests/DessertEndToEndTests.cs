@@ -371,7 +371,7 @@ namespace Baking.Tests
             var step = Next<DonutStepController>();
             Engine.RunFor(1.1f);
             var ball = step.doughBallController;
-            DragWhile(ball.transform, () => !ball.isAnimationFinished);
+            K.DragWhile(ball.transform, () => !ball.isAnimationFinished, 10f);
             var line = step.cutLineController;
             for (int cut = 0; cut < 4; cut++)
             {
@@ -383,7 +383,7 @@ namespace Baking.Tests
             foreach (var piece in new[] { step.doughPiece0, step.doughPiece1, step.doughPiece2, step.doughPiece3, step.doughPiece4 })
             {
                 S.Until(() => piece.selfCollider.enabled, 5f, "piece " + piece.name);
-                DragWhile(piece.transform, () => piece.selfCollider.enabled);
+                K.DragWhile(piece.transform, () => piece.selfCollider.enabled, 10f);
             }
             var moulds = new[] { step.donutModel0, step.donutModel1, step.donutModel2 };
             for (int round = 0; round < 5; round++)
@@ -391,41 +391,11 @@ namespace Baking.Tests
                 var mould = moulds[round % 3];
                 GameObject dough = null;
                 S.Until(() => mould.selfCollider.enabled && Layout.RaycasterOn() && (dough = GameObject.Find("DoughPiece2(Clone)")) != null, 10f, "the dough of round " + round);
-                DragOnto(mould.transform, dough.transform.position);
+                K.DragTo(mould.transform, dough.transform.position);
                 var donut = step.donutResultControllerList[mould.modelTypeIndex];
                 S.Until(() => donut.selfCollider.enabled && Layout.RaycasterOn(), 5f, "the donut of round " + round);
-                DragOnto(donut.transform, step.resultPlate.position);
+                K.DragTo(donut.transform, step.resultPlate.position);
             }
-        }
-
-        // Presses the object and drags up and down on it every frame while the condition holds.
-        static void DragWhile(Transform target, System.Func<bool> condition)
-        {
-            var at = KitchenSceneFixture.ScreenPoint(target.position);
-            EventSystem.current.Press(at);
-            for (int i = 0; condition(); i++)
-            {
-                Assert.True(i < 600, target.name + " never done");
-                EventSystem.current.Drag(at + new Vector2(0f, i % 2 == 0 ? 20f : -20f));
-                Engine.Step();
-            }
-            EventSystem.current.Release(at);
-            Engine.Step();
-        }
-
-        // Presses the object, drags it over the world point and lets go there.
-        static void DragOnto(Transform target, Vector3 world)
-        {
-            var from = KitchenSceneFixture.ScreenPoint(target.position);
-            var to = KitchenSceneFixture.ScreenPoint(world);
-            EventSystem.current.Press(from);
-            Engine.Step();
-            EventSystem.current.Drag((from + to) / 2f);
-            Engine.Step();
-            EventSystem.current.Drag(to);
-            Engine.Step();
-            EventSystem.current.Release(to);
-            Engine.Step();
         }
 
         static void Fry(KitchenSceneFixture kitchen, int pieces)

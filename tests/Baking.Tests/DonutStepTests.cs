@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 using static Baking.Tests.KitchenStepLayouts;
+using static Baking.Tests.MixStirBoilLayout;
 
 namespace Baking.Tests
 {
@@ -92,35 +93,6 @@ namespace Baking.Tests
             Assert.Equal("DonutResult", fryer.received.name);
             Assert.Equal(new[] { "0", "1", "2", "0", "1" }, fryer.received.Cast<Transform>().Select(t => t.name));
             Assert.All(fryer.received.Cast<Transform>(), t => Assert.Null(t.GetComponent<DonutController>()));
-        }
-
-        // Presses the object and drags up and down on it every frame while the condition holds.
-        static void DragWhile(Transform target, System.Func<bool> condition, float maxSeconds)
-        {
-            var at = KitchenSceneFixture.ScreenPoint(target.position);
-            EventSystem.current.Press(at);
-            for (int i = 0; i < maxSeconds * 60f && condition(); i++)
-            {
-                EventSystem.current.Drag(at + new Vector2(0f, i % 2 == 0 ? 20f : -20f));
-                Engine.Step();
-            }
-            EventSystem.current.Release(at);
-            Engine.Step();
-        }
-
-        // Presses the object, drags it over the world point and lets go there.
-        static void DragTo(Transform target, Vector3 world)
-        {
-            var from = KitchenSceneFixture.ScreenPoint(target.position);
-            var to = KitchenSceneFixture.ScreenPoint(world);
-            EventSystem.current.Press(from);
-            Engine.Step();
-            EventSystem.current.Drag((from + to) / 2f);
-            Engine.Step();
-            EventSystem.current.Drag(to);
-            Engine.Step();
-            EventSystem.current.Release(to);
-            Engine.Step();
         }
     }
 }

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 using static Baking.Tests.KitchenStepLayouts;
+using static Baking.Tests.MixStirBoilLayout;
 
 namespace Baking.Tests
 {

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 using static Baking.Tests.HeatAndServeStepLayouts;
+using static Baking.Tests.MixStirBoilLayout;
 
 namespace Baking.Tests
 {

@@ -7,6 +7,8 @@ using LDFW.Tweener;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using static Baking.Tests.KitchenSceneFixture;
+using static Baking.Tests.MixStirBoilLayout;
 
 namespace Baking.Tests
 {
@@ -51,14 +53,6 @@ namespace Baking.Tests
             T step = null;
             Until(() => (step = UnityEngine.Object.FindObjectOfType<T>()) != null, 5f, typeof(T).Name + " loaded");
             return step;
-        }
-
-        /// <summary>
-        /// Runs frames until the condition holds; fails the test after maxSeconds of game time.
-        /// </summary>
-        public static void Until(Func<bool> condition, float maxSeconds, string what)
-        {
-            Assert.True(Engine.RunUntil(condition, maxSeconds), "timed out waiting for: " + what);
         }
 
         static object Call(object target, string method, params object[] args)
@@ -171,36 +165,6 @@ namespace Baking.Tests
         // ---------------------------------------------------------------------------------------
         // Building prefabs
 
-        static GameObject Prefab(string path, string name)
-        {
-            var root = Engine.CreatePrefab(name);
-            Resources.Register(path, root);
-            return root;
-        }
-
-        /// <summary>
-        /// A child under a prefab part; components are added once it sits in the prefab, so none wakes.
-        /// </summary>
-        public static Transform Part(Transform parent, string name, Vector3 localPosition, params Type[] components)
-        {
-            var part = new GameObject(name).transform;
-            part.SetParent(parent, false);
-            part.localPosition = localPosition;
-            foreach (var type in components)
-            {
-                part.gameObject.AddComponent(type);
-            }
-            return part;
-        }
-
-        static BoxCollider Box(Transform t, Vector3 size, Vector3 center = default(Vector3))
-        {
-            var box = t.gameObject.AddComponent<BoxCollider>();
-            box.size = size;
-            box.center = center;
-            return box;
-        }
-
         static ParticleSystem Effect(Transform parent, string name)
         {
             return Part(parent, name, Vector3.zero, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
@@ -224,7 +188,7 @@ namespace Baking.Tests
         /// </summary>
         public static void RegisterOven(float bakingTime)
         {
-            var root = Prefab(BakingStepPath, "[BakingStepController]").transform;
+            var root = Prefab(BakingStepPath).transform;
             var step = root.gameObject.AddComponent<BakingStepController>();
             var oven = Part(root, "OvenModel", new Vector3(0f, 0.5f, 1.5f));
             Box(oven, new Vector3(0.8f, 0.5f, 0.4f));
@@ -261,7 +225,7 @@ namespace Baking.Tests
         /// </summary>
         public static void RegisterCakeMold()
         {
-            var root = Prefab("KitchenScene/Ingredients/CakeMoldParent", "CakeMoldParent").transform;
+            var root = Prefab("KitchenScene/Ingredients/CakeMoldParent").transform;
             var mold = Part(root, "CakeMold", Vector3.zero);
             var cake = mold.gameObject.AddComponent<CakeController>();
             cake.cakeLiquidIngredient = Part(mold, "Batter", Vector3.zero);
@@ -280,7 +244,7 @@ namespace Baking.Tests
         /// </summary>
         public static void RegisterPuddingTest(int cups)
         {
-            var root = Prefab("KitchenScene/Test/PuddingTest", "PuddingTest").transform;
+            var root = Prefab("KitchenScene/Test/PuddingTest").transform;
             for (int i = 0; i < cups; i++)
             {
                 Cup(root, "Cup" + i, new Vector3(0.25f * i, 0f, 0f));
@@ -292,7 +256,7 @@ namespace Baking.Tests
         {
             // Loaded untyped and cast, so the material has to be there.
             RegisterMaterial("KitchenScene/PuddingStep/buding0");
-            var pudding = Prefab("KitchenScene/PuddingStep/Pudding", "Pudding").transform;
+            var pudding = Prefab("KitchenScene/PuddingStep/Pudding").transform;
             pudding.gameObject.AddComponent<Animator>();
             Part(pudding, "dj_buding", Vector3.zero, typeof(SkinnedMeshRenderer));
         }
@@ -329,7 +293,7 @@ namespace Baking.Tests
         /// </summary>
         public static void RegisterFryer()
         {
-            var root = Prefab(FryStepPath, "[FryStepController]").transform;
+            var root = Prefab(FryStepPath).transform;
             var step = root.gameObject.AddComponent<FryStepController>();
             var pan = Part(root, "Pan", new Vector3(1.2f, 0.5f, 1f));
             step.DragCollider = Box(pan, new Vector3(0.6f, 0.4f, 0.4f));
@@ -375,7 +339,7 @@ namespace Baking.Tests
         /// </summary>
         public static void RegisterDonuts(int pieces)
         {
-            var root = Prefab("KitchenScene/Test/Dounts", "Dounts").transform;
+            var root = Prefab("KitchenScene/Test/Dounts").transform;
             for (int i = 0; i < pieces; i++)
             {
                 Part(root, i.ToString(), new Vector3(0.3f * i, 0f, 0f), typeof(MeshRenderer));
@@ -391,7 +355,7 @@ namespace Baking.Tests
         /// </summary>
         public static void RegisterFan()
         {
-            var root = Prefab(FanStepPath, "[FanStepController]").transform;
+            var root = Prefab(FanStepPath).transform;
             var step = root.gameObject.AddComponent<FanStepController>();
             var general = Part(root, "GeneralParent", Vector3.zero);
             Part(general, "IngredientParent", new Vector3(0.6f, 0.4f, 0.8f));
@@ -403,7 +367,7 @@ namespace Baking.Tests
             fanController.fanStepController = step;
             fanController.blowingEffect = blowing;
 
-            var steam = Prefab("KitchenScene/FanStep/BuddingEffect", "BuddingEffect");
+            var steam = Prefab("KitchenScene/FanStep/BuddingEffect");
             steam.AddComponent<ParticleSystem>();
         }
 
@@ -413,7 +377,7 @@ namespace Baking.Tests
         /// </summary>
         public static void RegisterFreezer()
         {
-            var root = Prefab(FreezerStepPath, "[FreezerStepController]").transform;
+            var root = Prefab(FreezerStepPath).transform;
             var step = root.gameObject.AddComponent<FreezerStepController>();
             var freezer = Part(root, "Freezer", new Vector3(0f, 0.6f, 1.5f), typeof(Animator));
             Tween<LDFWTweenPosition>(freezer, freezer.localPosition, freezer.localPosition + new Vector3(0f, 0f, 0.1f));
@@ -451,7 +415,7 @@ namespace Baking.Tests
         /// </summary>
         public static void RegisterPuddingStep(int cups)
         {
-            var root = Prefab(PuddingStepPath, "[PuddingStepController]").transform;
+            var root = Prefab(PuddingStepPath).transform;
             root.gameObject.AddComponent<PuddingStepController>();
             var general = Part(root, "GeneralParent", Vector3.zero);
             var tray = Part(general, "PuddingParent", new Vector3(-0.184f, 0.479f, 0.816f));
@@ -479,7 +443,7 @@ namespace Baking.Tests
         {
             foreach (var path in paths)
             {
-                var root = Prefab(path, path.Substring(path.LastIndexOf('/') + 1)).transform;
+                var root = Prefab(path).transform;
                 var model = Part(root, "ModelTransform", Vector3.zero);
                 Part(model, "Jar", Vector3.zero, typeof(Animator), typeof(MeshRenderer));
                 var effect = Effect(model, "PourEffect");
@@ -490,7 +454,7 @@ namespace Baking.Tests
                 element.modelTransformDraggingScale = Vector3.one;
                 element.rendererList = new Renderer[0];
             }
-            var lockIcon = Prefab("KitchenScene/Others/Lock", "Lock");
+            var lockIcon = Prefab("KitchenScene/Others/Lock");
             lockIcon.AddComponent<MeshRenderer>();
             lockIcon.AddComponent<LDFWTweenScale>();
             lockIcon.AddComponent<LDFWTweenPosition>();
@@ -517,7 +481,7 @@ namespace Baking.Tests
         /// </summary>
         public static void RegisterPourOut()
         {
-            var root = Prefab(PourOutStepPath, "[PourOutStepController]").transform;
+            var root = Prefab(PourOutStepPath).transform;
             var step = root.gameObject.AddComponent<PourOutStepController>();
             var preBox = Part(root, "PreBox", new Vector3(0.5f, 0.6f, 1f));
             Tween<LDFWTweenPosition>(preBox, new Vector3(2f, 0.6f, 1f), new Vector3(0.5f, 0.6f, 1f));
@@ -545,7 +509,7 @@ namespace Baking.Tests
         /// </summary>
         public static void RegisterCookies(int molds)
         {
-            var root = Prefab("KitchenScene/Test/Cookie", "Cookie").transform;
+            var root = Prefab("KitchenScene/Test/Cookie").transform;
             for (int i = 0; i < molds; i++)
             {
                 var mold = Part(root, "CookieMolds" + i, Vector3.zero, typeof(MeshFilter));
@@ -564,7 +528,7 @@ namespace Baking.Tests
         /// </summary>
         public static void RegisterExtraIngredientStep()
         {
-            var root = Prefab(ExtraIngredientStepPath, "[ExtraIngredientStepController]").transform;
+            var root = Prefab(ExtraIngredientStepPath).transform;
             root.gameObject.AddComponent<ExtraIngredientStepController>();
             var general = Part(root, "GeneralParent", Vector3.zero);
             var result = Part(general, "ResultParent", new Vector3(0f, 1f, 3f));
@@ -577,7 +541,7 @@ namespace Baking.Tests
         /// </summary>
         public static void RegisterEggTartResult(int tarts)
         {
-            var root = Prefab("KitchenScene/EggTartStep/EggTartResult", "EggTartResult").transform;
+            var root = Prefab("KitchenScene/EggTartStep/EggTartResult").transform;
             for (int i = 0; i < tarts; i++)
             {
                 var tart = Part(root, "EggTart" + i, Vector3.zero);
@@ -591,8 +555,9 @@ namespace Baking.Tests
         /// </summary>
         public static void RegisterPizzaResult(int groups)
         {
-            var pizza = Prefab("KitchenScene/Ingredients/PizzaResult", "PizzaResult").transform;
-            var fruit = Prefab("KitchenScene/ExtraIngredientStep/Fruit/" + CommonFunctions.GetPizzaFruitList()[0] + "_Pizza_Result", "FruitResult").transform;
+            var pizza = Prefab("KitchenScene/Ingredients/PizzaResult").transform;
+            var fruit = Engine.CreatePrefab("FruitResult").transform;
+            Resources.Register("KitchenScene/ExtraIngredientStep/Fruit/" + CommonFunctions.GetPizzaFruitList()[0] + "_Pizza_Result", fruit.gameObject);
             for (int i = 0; i < groups; i++)
             {
                 Part(pizza, "Group" + i, Vector3.zero);

@@ -279,6 +279,40 @@ namespace Baking.Tests
             return (RectTransform)Child(parent, name, typeof(RectTransform));
         }
 
+        /// <summary>
+        /// A prefab registered under its Resources path, named after the path's last part.
+        /// </summary>
+        public static GameObject Prefab(string path, params Type[] components)
+        {
+            var go = Engine.CreatePrefab(path.Substring(path.LastIndexOf('/') + 1), components);
+            Resources.Register(path, go);
+            return go;
+        }
+
+        /// <summary>
+        /// A child of a prefab part, parented before its components are added, so none of them wakes
+        /// in the asset.
+        /// </summary>
+        public static Transform Part(Transform parent, string name, Vector3 localPosition = default(Vector3), params Type[] components)
+        {
+            var part = new GameObject(name).transform;
+            part.SetParent(parent, false);
+            part.localPosition = localPosition;
+            foreach (var type in components)
+            {
+                part.gameObject.AddComponent(type);
+            }
+            return part;
+        }
+
+        public static BoxCollider Box(Transform t, Vector3 size, Vector3 center = default(Vector3))
+        {
+            var box = t.gameObject.AddComponent<BoxCollider>();
+            box.size = size;
+            box.center = center;
+            return box;
+        }
+
         public static void SetField(object target, string name, object value)
         {
             target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);

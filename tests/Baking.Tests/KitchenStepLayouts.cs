@@ -5,6 +5,8 @@ using KitchenScene;
 using LDFW.Tweener;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using static Baking.Tests.KitchenSceneFixture;
+using static Baking.Tests.MixStirBoilLayout;
 
 namespace Baking.Tests
 {
@@ -392,17 +394,6 @@ namespace Baking.Tests
         }
 
         /// <summary>
-        /// A child of a prefab part: parented first, so components added later get no messages until
-        /// the prefab is instantiated.
-        /// </summary>
-        public static Transform Part(Transform parent, string name)
-        {
-            var child = new GameObject(name).transform;
-            child.SetParent(parent, false);
-            return child;
-        }
-
-        /// <summary>
         /// A tween component of a prefab part, waiting (not playing) between from and to.
         /// </summary>
         public static T Tween<T>(Transform part, Vector3 from, Vector3 to, float duration) where T : LDFWTweenBase
@@ -459,14 +450,38 @@ namespace Baking.Tests
         }
 
         /// <summary>
-        /// Runs frames until the condition holds; fails the test if it does not within maxSeconds.
+        /// Presses the object and drags up and down on it every frame while the condition holds;
+        /// fails the test if it still holds after maxSeconds.
         /// </summary>
-        public static void Until(Func<bool> condition, float maxSeconds, string what)
+        public static void DragWhile(Transform target, Func<bool> condition, float maxSeconds)
         {
-            if (!Engine.RunUntil(condition, maxSeconds))
+            var at = KitchenSceneFixture.ScreenPoint(target.position);
+            EventSystem.current.Press(at);
+            for (int i = 0; condition(); i++)
             {
-                throw new Xunit.Sdk.XunitException("Timed out waiting for: " + what);
+                Xunit.Assert.True(i < maxSeconds * 60f, target.name + " never done");
+                EventSystem.current.Drag(at + new Vector2(0f, i % 2 == 0 ? 20f : -20f));
+                Engine.Step();
             }
+            EventSystem.current.Release(at);
+            Engine.Step();
+        }
+
+        /// <summary>
+        /// Presses the object, drags it over the world point and lets go there.
+        /// </summary>
+        public static void DragTo(Transform target, Vector3 world)
+        {
+            var from = KitchenSceneFixture.ScreenPoint(target.position);
+            var to = KitchenSceneFixture.ScreenPoint(world);
+            EventSystem.current.Press(from);
+            Engine.Step();
+            EventSystem.current.Drag((from + to) / 2f);
+            Engine.Step();
+            EventSystem.current.Drag(to);
+            Engine.Step();
+            EventSystem.current.Release(to);
+            Engine.Step();
         }
     }
 }

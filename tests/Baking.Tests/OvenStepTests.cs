@@ -2,6 +2,7 @@ using KitchenScene;
 using UnityEngine;
 using Xunit;
 using static Baking.Tests.HeatAndServeStepLayouts;
+using static Baking.Tests.MixStirBoilLayout;
 
 namespace Baking.Tests
 {
