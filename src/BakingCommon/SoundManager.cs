@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -94,7 +93,6 @@ public class SoundManager : BakingCommon.Singleton<SoundManager>
 
     public void StopAllSounds()
     {
-        StopAllCoroutines();
         foreach (var source in sources)
         {
             source.Stop();
@@ -117,21 +115,9 @@ public class SoundManager : BakingCommon.Singleton<SoundManager>
             source.clip.name = id;
         }
         source.loop = loop;
-        if (delay > 0f)
-        {
-            StartCoroutine(PlayDelayed(source, delay));
-        }
-        else
-        {
-            source.Play();
-        }
+        // A source waiting out its delay counts as playing, so no other sound takes it meanwhile.
+        source.PlayDelayed(delay);
         return source;
-    }
-
-    private IEnumerator PlayDelayed(AudioSource source, float delay)
-    {
-        yield return new WaitForSeconds(delay);
-        source.Play();
     }
 
     private AudioSource GetFreeSource()

@@ -116,6 +116,18 @@ namespace Baking.Tests
             Assert.Equal(goesBack ? new[] { "Loading", "甜品屋" } : new string[0], loaded);
         }
 
+        [Fact]
+        public void DelayedSoundsWaitingToPlayKeepTheirOwnSources()
+        {
+            var sounds = new GameObject("SoundManagerGO").AddComponent<SoundManager>();
+            var first = sounds.PlaySound("02001", 1.5f, true, false, false);
+            var second = sounds.PlaySound("02002", 4f, true, false, false);
+
+            Assert.NotSame(first, second);
+            Assert.Equal("02001", first.clip.name);
+            Assert.Equal("02002", second.clip.name);
+        }
+
         private class ReleaseCounter : MonoBehaviour, IPointerUpHandler
         {
             public int releases;
