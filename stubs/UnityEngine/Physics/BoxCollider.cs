@@ -4,14 +4,10 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         Vector3 m_Center, m_Size = Vector3.one;
-        bool m_Fitted;
 
-        // Like Unity on AddComponent, an unset box wraps the mesh of the object's MeshFilter.
         void Fit()
         {
-            if (m_Fitted) return;
-            m_Fitted = true;
-            Mesh mesh = Solid(FilterMesh());
+            Mesh mesh = MeshToFit();
             if (mesh == null) return;
             m_Center = mesh.bounds.center;
             m_Size = mesh.bounds.size;

@@ -8,13 +8,10 @@ namespace UnityEngine
         Vector3 m_Center;
         float m_Radius = 0.5f, m_Height = 2f;
         int m_Direction = 1;
-        bool m_Fitted;
 
         void Fit()
         {
-            if (m_Fitted) return;
-            m_Fitted = true;
-            Mesh mesh = Solid(FilterMesh());
+            Mesh mesh = MeshToFit();
             if (mesh == null) return;
             Vector3 e = mesh.bounds.extents;
             m_Center = mesh.bounds.center;

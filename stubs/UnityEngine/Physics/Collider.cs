@@ -43,6 +43,17 @@ namespace UnityEngine
             return f != null ? f.sharedMesh : null;
         }
 
+        bool m_Fitted;
+
+        // Like Unity on AddComponent, an unset shape fits the object's mesh: the first call gives the
+        // mesh to fit (null when there is none), later calls null.
+        internal Mesh MeshToFit()
+        {
+            if (m_Fitted) return null;
+            m_Fitted = true;
+            return Solid(FilterMesh());
+        }
+
         // The mesh, unless it is empty (no vertices and no bounds, as a blank placeholder for missing art).
         internal static Mesh Solid(Mesh m)
         {

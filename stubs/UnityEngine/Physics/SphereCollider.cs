@@ -5,13 +5,10 @@ namespace UnityEngine
     {
         Vector3 m_Center;
         float m_Radius = 0.5f;
-        bool m_Fitted;
 
         void Fit()
         {
-            if (m_Fitted) return;
-            m_Fitted = true;
-            Mesh mesh = Solid(FilterMesh());
+            Mesh mesh = MeshToFit();
             if (mesh == null) return;
             m_Center = mesh.bounds.center;
             m_Radius = MaxAbs(mesh.bounds.extents);
