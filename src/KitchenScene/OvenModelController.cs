@@ -82,32 +82,6 @@ namespace KitchenScene
                 food.localScale = foodScale;
                 bakingTweeners = foodParent.GetChild(0).GetComponent<IBakingModel>().InitBakingTweener(bakingTime);
             }
-            else if (false) // DIY food: no dessert of this version is one
-            {
-                bakingTweeners = new List<LDFWTweenBase>();
-                for (int i = 0; i < foodParent.childCount; i++)
-                {
-                    Transform food = foodParent.GetChild(i);
-                    food.localPosition = FoodPos[i];
-                    food.localScale = foodScale;
-
-                    List<LDFWTweenBase> temp = null;
-                    // In DIY mode only the first three foods get the true flag; the rest behave
-                    // like the non-DIY multi-food case.
-                    if (i < 3)
-                    {
-                        temp = food.GetComponent<IBakingModels>().InitBakingTweener(bakingTime, true);
-                    }
-                    else
-                    {
-                        temp = food.GetComponent<IBakingModels>().InitBakingTweener(bakingTime, false);
-                    }
-                    foreach (var item in temp) 
-                    {
-                        bakingTweeners.Add(item);
-                    }
-                }
-            }
             else
             {
                 bakingTweeners = new List<LDFWTweenBase>();
