@@ -48,7 +48,7 @@ public class DynamicMeshGenerator : MonoBehaviour
             {
                 // Starts 10% above the top extent and casts straight down so the first hit is the
                 // model's top surface.
-                Ray ray = new Ray(this.TransformFromModelPositionToWorldPosition(this.targetModel.position + new Vector3(0f, this._targetMeshExtents.y, 0f) * 1.1f), Vector3.down);
+                Ray ray = new Ray(this.TransformFromModelPositionToWorldPosition(new Vector3(0f, this._targetMeshExtents.y, 0f) * 1.1f), Vector3.down);
                 Vector3? hitPoint = this.GetPointOnTargetMesh(ray, 10f);
                 if (!hitPoint.HasValue)
                 {

@@ -150,6 +150,22 @@ namespace Baking.Tests
         // Layout ------------------------------------------------------------------------------------
 
         // A camera at (0, 0, -10) looking along +z, with the raycaster the event system routes through.
+        [Fact]
+        public void MeshProbeDropsItsMarkerOnTheModelsTopWhereverTheModelStands()
+        {
+            var model = new GameObject("Model");
+            model.transform.position = new Vector3(0.6f, 0f, 0.7f);
+            model.AddComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, Vector3.one) };
+            model.AddComponent<MeshCollider>();
+            new GameObject("Probe").AddComponent<DynamicMeshGenerator>().targetModel = model.transform;
+
+            Engine.RunFor(0.1f);
+
+            var marker = GameObject.Find("New Game Object");
+            Assert.NotNull(marker);
+            Assert.True(Vector3.Distance(new Vector3(0.6f, 0.5f, 0.7f), marker.transform.position) < 1e-4f, marker.transform.position.ToString());
+        }
+
         static Camera PointerCamera()
         {
             var go = new GameObject("RenderingCamera");
