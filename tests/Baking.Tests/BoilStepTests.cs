@@ -92,7 +92,6 @@ namespace Baking.Tests
             Release();
             Until(() => StepLoaded("PuddingStep"), 4f, "pudding step loaded");
             Assert.True(step == null);
-            NoExceptions();
         }
     }
 }

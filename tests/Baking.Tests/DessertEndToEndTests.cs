@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using KitchenScene;
 using UnityEngine;
@@ -114,8 +115,10 @@ namespace Baking.Tests
         // Each plays its step with the gestures of that step's own tests; those of the brushing,
         // pastry-molds and pizza steps are in BrushPastryPizzaLayout.
 
-        static void Stir(KitchenSceneFixture kitchen, bool breakEgg)
+        /// <returns>The bottles poured into the bowl, in order.</returns>
+        static List<string> Stir(KitchenSceneFixture kitchen, bool breakEgg)
         {
+            var poured = new List<string>();
             var step = Next<StirStepController>();
             if (breakEgg)
             {
@@ -154,6 +157,7 @@ namespace Baking.Tests
                 var yolk = Object.FindObjectOfType<EggYolkIngredientController>();
                 if (bottle != null && bottle.canDrag)
                 {
+                    poured.Add(bottle.name);
                     Engine.RunFor(0.1f);
                     S.DragAndHold(bottle.transform, S.ScreenOf(step.condimentDropCollider.transform), 2.7f);
                     S.Release();
@@ -173,6 +177,7 @@ namespace Baking.Tests
             S.StirAround(S.ScreenOf(step.stirInputDetectorCollider.transform), 6f);
             Assert.True(detector.Progress >= 1f);
             S.Release();
+            return poured;
         }
 
         static void Mix(KitchenSceneFixture kitchen, bool toDough)
@@ -604,7 +609,7 @@ namespace Baking.Tests
 
             var cooking = TapRecipe(kitchen, DessertType.Cake);
             Assert.IsType<CakeCookingController>(cooking);
-            Stir(kitchen, true);
+            Assert.Contains(Stir(kitchen, true), bottle => bottle.StartsWith("YouGuanCondiment"));
             Bake();
             Mix(kitchen, false);
             Layout.PlayCakeMolds(kitchen, 1);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -8,14 +9,17 @@ using Xunit;
 namespace Baking.Tests
 {
     /// <summary>
-    /// Base of every test: a fresh stand-in engine, with PlayerPrefs in a file of its own.
+    /// Base of every test: a fresh stand-in engine, with PlayerPrefs in a file of its own. A test fails when the
+    /// engine logged an exception during it.
     /// </summary>
     public abstract class EngineTest : IDisposable
     {
         protected readonly string prefsPath = Path.Combine(Path.GetTempPath(), "baking-prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+        private readonly List<Exception> loggedExceptions = new List<Exception>();
 
         protected EngineTest()
         {
+            Debug.ExceptionLogged += loggedExceptions.Add;
             Engine.Reset();
             PlayerPrefs.FilePath = prefsPath;
             PlayerPrefs.DeleteAll();
@@ -28,7 +32,9 @@ namespace Baking.Tests
         public void Dispose()
         {
             Engine.Reset();
+            Debug.ExceptionLogged -= loggedExceptions.Add;
             File.Delete(prefsPath);
+            Assert.True(loggedExceptions.Count == 0, "The engine logged an exception: " + string.Join("\n", loggedExceptions));
         }
     }
 }

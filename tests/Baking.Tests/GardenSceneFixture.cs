@@ -113,6 +113,7 @@ namespace Baking.Tests
                 Child(Child(prize.transform, "ModelTransform"), nut, typeof(MeshRenderer));
                 Resources.Register("KitchenScene/ExtraIngredientStep/Nuts/" + nut, prize);
             }
+            HeatAndServeStepLayouts.RegisterToppings(HeatAndServeStepLayouts.Paths(HeatAndServeStepLayouts.GuoJiangPrefix, 7));
         }
 
         /// <summary>

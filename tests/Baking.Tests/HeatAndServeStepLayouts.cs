@@ -254,8 +254,11 @@ namespace Baking.Tests
 
         public static void RegisterSetPudding()
         {
-            // Loaded untyped and cast, so the material has to be there.
-            RegisterMaterial("KitchenScene/PuddingStep/buding0");
+            // Loaded untyped and cast, so the material has to be there: one per topping the tray offers.
+            foreach (var path in Paths("KitchenScene/PuddingStep/buding", 7))
+            {
+                RegisterMaterial(path);
+            }
             var pudding = Prefab("KitchenScene/PuddingStep/Pudding").transform;
             pudding.gameObject.AddComponent<Animator>();
             Part(pudding, "dj_buding", Vector3.zero, typeof(SkinnedMeshRenderer));

@@ -236,7 +236,7 @@ namespace Baking.Tests
             Part(whiteYolk.transform, "york", Vector3.zero).gameObject.AddComponent<MeshRenderer>();
             Part(whiteYolk.transform, "white", Vector3.zero).gameObject.AddComponent<MeshRenderer>();
 
-            foreach (var name in new[] { "NiuNai", "Sugar", "MianFen" })
+            foreach (var name in new[] { "NiuNai", "YouGuan", "Sugar", "MianFen" })
             {
                 var bottle = Prefab(Dir + "Condiments/" + name + "Condiment");
                 Box(bottle.transform, new Vector3(0.08f, 0.16f, 0.08f));
@@ -245,6 +245,7 @@ namespace Baking.Tests
                 condiment.pouringParticleList = new[] { Particles(Part(bottle.transform, "Condiment", Vector3.zero), "PourEffect") };
             }
             Prefab(Dir + "StirStep/Results/Result_NiuNai");
+            Prefab(Dir + "StirStep/Results/Result_YouGuan");
             var surface = Prefab(Dir + "Ingredients/CommonIngredientCircleSurface");
             surface.AddComponent<MeshRenderer>();
             surface.AddComponent<LDFWTweenPosition>();
@@ -330,11 +331,6 @@ namespace Baking.Tests
             Until(() => (bottle = Object.FindObjectOfType<CondimentIngredientBaseV2>()) != null && bottle.canDrag, 6f, "next bottle");
             Engine.RunFor(0.1f);
             return bottle;
-        }
-
-        public static void NoExceptions()
-        {
-            Xunit.Assert.DoesNotContain("Exception", Log.Text);
         }
 
         public static T Live<T>() where T : Object

@@ -96,7 +96,6 @@ namespace Baking.Tests
             Assert.False(mixModel.SwitchEffect.isPlaying);
             Engine.RunFor(GlobalGameState.indicationCountDownStartValue + 0.2f);
             Assert.False(mixModel.SwitchEffect.isPlaying);
-            NoExceptions();
             Until(() => StepLoaded("DoughAirHoleStep"), 4f, "air-hole step loaded");
         }
 
@@ -145,7 +144,6 @@ namespace Baking.Tests
             Engine.Step();
             Assert.False(mixModel.IsMixing);
             Release();
-            NoExceptions();
             Until(() => StepLoaded("PastryMoldsStep"), 4f, "pastry-molds step loaded");
         }
 

@@ -93,7 +93,6 @@ namespace Baking.Tests
             Assert.False(StepLoaded("PastryMoldsStep"));
             Release();
             Assert.False(step.stirInputDetectorCollider.enabled);
-            NoExceptions();
             Until(() => StepLoaded("PastryMoldsStep"), 4f, "pastry-molds step loaded");
         }
 
@@ -120,7 +119,6 @@ namespace Baking.Tests
             Assert.True(egg.IsBreakEnd);
             Until(() => step.eggContainer.localPosition.x > 0.7f, 6f, "egg container slid away");
             Until(() => egg == null, 2f, "egg gone");
-            NoExceptions();
             Live<SiftFlourController>();
         }
     }

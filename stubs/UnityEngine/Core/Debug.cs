@@ -25,9 +25,13 @@ namespace UnityEngine
             Console.WriteLine("Error: " + Text(message));
         }
 
+        // Raised for each logged exception; the host listens (the tests fail on one).
+        public static event Action<Exception> ExceptionLogged;
+
         public static void LogException(Exception exception, Object context = null)
         {
             Console.WriteLine("Exception: " + exception);
+            ExceptionLogged?.Invoke(exception);
         }
 
         public static void DrawLine(Vector3 start, Vector3 end)
