@@ -32,8 +32,6 @@ namespace GardenScene
         {
             emptyTweener = this.gameObject.AddComponent<LDFW.Tweener.LDFWTweenEmpty>();
             teaEffectParticle.Stop();
-            // This Awake hides the cup's, so the pot hides its own steam until it is filled.
-            steamEffect.gameObject.SetActive(false);
         }
 
         protected override void SetTeaLevelAndScale()

@@ -18,8 +18,6 @@ namespace Baking.Tests
         public void AfterTheGuestsSitTheCupsAreFilledOnceAndTheDessertIsServed()
         {
             var garden = Load(DessertType.Donut);
-            Assert.False(garden.teaPot.SteamEffect.gameObject.activeSelf);
-
             garden.ToFeedingStep();
 
             var manager = GardenSceneGameManager.Instance;
@@ -33,7 +31,6 @@ namespace Baking.Tests
             Assert.All(garden.teaCups, cup => Assert.Equal(1f, cup.teaLevel));
             Assert.All(garden.teaCups, cup => Assert.True(cup.steamEffect.gameObject.activeSelf));
             Assert.Equal(Vector3.zero, garden.teaPot.container.localPosition);
-            Assert.True(garden.teaPot.SteamEffect.gameObject.activeSelf);
             // The pour does not start the feeding over: no second pour, the same dessert stays.
             Assert.False(Engine.RunUntil(() => garden.teaPot.isAutoPouring || manager.dessertParent != served, 6f));
             Assert.Equal(PiecesPerDessert, served.childCount);

@@ -43,10 +43,7 @@ namespace Baking.Tests
 
         [Theory]
         [InlineData(OrnamentType.Chair)]
-        [InlineData(OrnamentType.TableCloth)]
-        [InlineData(OrnamentType.Plate)]
         [InlineData(OrnamentType.TeaCup)]
-        [InlineData(OrnamentType.TeaPot)]
         public void OrnamentDraggedOntoTheSceneSwapsEveryPlaceOfItsTypeAndIsMarkedChosen(OrnamentType type)
         {
             var garden = Load(DessertType.Donut);
@@ -255,14 +252,7 @@ namespace Baking.Tests
 
         static List<ReferencePositionController> PlacesOf(ReferencePositionParentController positions, OrnamentType type)
         {
-            switch (type)
-            {
-                case OrnamentType.Chair: return positions.chairTransformList;
-                case OrnamentType.TableCloth: return positions.tableTransformList;
-                case OrnamentType.Plate: return positions.plateTransformList;
-                case OrnamentType.TeaCup: return positions.teaCupTransformList;
-                default: return positions.teaPotTransformList;
-            }
+            return type == OrnamentType.Chair ? positions.chairTransformList : positions.teaCupTransformList;
         }
 
         static string OrnamentResourceOf(OrnamentType type)

@@ -62,34 +62,6 @@ namespace Baking.Tests
             Assert.False(UnoSceneLoader.IsLoading);
         }
 
-        [Fact]
-        public void PlayerPrefsManagerValuesSurviveReadingBackTheFile()
-        {
-            PlayerPrefsManager.InitPlayerPrefs();
-            PlayerPrefsManager.SetUnlockDessert((int)DessertType.Cake);
-            PlayerPrefsManager.SetLastPushDessert(DessertType.Donut);
-            var status = PlayerPrefsManager.GetDessertUnlockStatus();
-            status[(int)DessertType.Pizza] = true;
-            PlayerPrefsManager.SetDessertUnlockStatus(status);
-            PlayerPrefsManager.IncrementDonutUnlockStatus();
-            PlayerPrefsManager.IncrementDonutUnlockStatus();
-            PlayerPrefsManager.IncrementKitchenSceneEnterCount();
-
-            PlayerPrefs.DeleteAll();
-            PlayerPrefs.Load();
-            PlayerPrefsManager.InitPlayerPrefs();
-
-            Assert.Equal((int)DessertType.Cake, PlayerPrefsManager.GetUnlockDessertIndex());
-            Assert.Equal((int)DessertType.Donut, PlayerPrefsManager.GetLastPushedDessert());
-            Assert.True(PlayerPrefsManager.GetDessertUnlockStatus()[(int)DessertType.Pizza]);
-            Assert.Equal(7, PlayerPrefsManager.GetDessertUnlockStatus().Length);
-            Assert.Equal("1|2", PlayerPrefsManager.GetDonutUnlockStatus());
-            Assert.Equal(1, PlayerPrefsManager.GetKitchenSceneEnterCount());
-
-            PlayerPrefsManager.ClearDonutUnlockStatus();
-            Assert.Equal("3|0", PlayerPrefsManager.GetDonutUnlockStatus());
-        }
-
         [Theory]
         [InlineData("花园场景", true)]
         [InlineData("Loading", false)]

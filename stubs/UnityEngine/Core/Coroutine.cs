@@ -60,21 +60,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return predicate(); }
-        }
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         private enum Wait

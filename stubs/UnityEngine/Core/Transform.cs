@@ -158,11 +158,6 @@ namespace UnityEngine
             }
         }
 
-        public void Translate(Vector3 translation)
-        {
-            position += rotation * translation;
-        }
-
         public Transform parent
         {
             get { return parentValue; }

@@ -62,7 +62,6 @@ namespace UnityEngine
             if (Vector3.Dot(n, d) > 0f) n = -n;
             hit.distance = best;
             hit.normal = n;
-            hit.triangleIndex = bi / 3;
             hit.textureCoord = Interpolate(mesh.uv, tris, bi, bu, bv);
             hit.textureCoord2 = Interpolate(mesh.uv2, tris, bi, bu, bv);
             return true;

@@ -56,7 +56,6 @@ namespace UnityEngine
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public int triangleIndex { get; internal set; }
         public Vector2 textureCoord { get; internal set; }
         public Vector2 textureCoord2 { get; internal set; }
         public Collider collider { get { return m_Collider; } }

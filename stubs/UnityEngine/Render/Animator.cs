@@ -16,10 +16,7 @@ namespace UnityEngine
     public class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex, AnimatorControllerPlayable controller) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex, AnimatorControllerPlayable controller) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex, AnimatorControllerPlayable controller) { }
     }
 
@@ -151,11 +148,7 @@ namespace UnityEngine
             lengths.TryGetValue(stateName, out length);
             state = new AnimatorStateInfo { name = stateName, time = 0f, stateLength = length };
             AnimatorStateInfo now = state;
-            Send(stateName, b =>
-            {
-                b.OnStateEnter(this, now, 0);
-                b.OnStateEnter(this, now, 0, default(AnimatorControllerPlayable));
-            });
+            Send(stateName, b => b.OnStateEnter(this, now, 0));
         }
 
         void Tick(float dt)
@@ -172,15 +165,8 @@ namespace UnityEngine
                 if (state.stateLength > 0f && state.time >= state.stateLength)
                 {
                     Enter("");
-                    return;
                 }
             }
-            AnimatorStateInfo now = state;
-            Send(now.name, b =>
-            {
-                b.OnStateUpdate(this, now, 0);
-                b.OnStateUpdate(this, now, 0, default(AnimatorControllerPlayable));
-            });
         }
     }
 }
