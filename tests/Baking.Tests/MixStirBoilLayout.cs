@@ -373,8 +373,6 @@ namespace Baking.Tests
                 }
             }
 
-            public static string Text { get { return writer == null ? "" : writer.ToString(); } }
-
             public static string Tail()
             {
                 if (writer == null)

@@ -8,7 +8,7 @@ using Xunit;
 namespace Baking.Tests
 {
     /// <summary>
-    /// The scene scripts that stand alone in a scene: the idle hint, pointer painting and the welcome camera.
+    /// The scene scripts that stand alone in a scene: the idle hint, pointer painting, the welcome camera and the mesh probe.
     /// </summary>
     public class SceneScriptTests : EngineTest
     {
@@ -147,9 +147,6 @@ namespace Baking.Tests
             }
         }
 
-        // Layout ------------------------------------------------------------------------------------
-
-        // A camera at (0, 0, -10) looking along +z, with the raycaster the event system routes through.
         [Fact]
         public void MeshProbeDropsItsMarkerOnTheModelsTopWhereverTheModelStands()
         {
@@ -163,9 +160,12 @@ namespace Baking.Tests
 
             var marker = GameObject.Find("New Game Object");
             Assert.NotNull(marker);
-            Assert.True(Vector3.Distance(new Vector3(0.6f, 0.5f, 0.7f), marker.transform.position) < 1e-4f, marker.transform.position.ToString());
+            MixStirBoilLayout.Near(new Vector3(0.6f, 0.5f, 0.7f), marker.transform.position, 1e-4f);
         }
 
+        // Layout ------------------------------------------------------------------------------------
+
+        // A camera at (0, 0, -10) looking along +z, with the raycaster the event system routes through.
         static Camera PointerCamera()
         {
             var go = new GameObject("RenderingCamera");
