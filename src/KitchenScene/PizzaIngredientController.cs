@@ -94,9 +94,8 @@ namespace KitchenScene
                 }
                 else
                 {
-                    // Local zero puts the group back on the transform's origin, not at the plate's
-                    // local position set in Awake.
-                    ingredientParent.localPosition = Vector3.zero;
+                    // The group goes back onto the plate, at the plate's local position set in Awake.
+                    ingredientParent.localPosition = plateTransform.localPosition;
                 }
             }
         }

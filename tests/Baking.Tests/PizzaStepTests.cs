@@ -23,7 +23,11 @@ namespace Baking.Tests
             Layout.PizzaStep();
             Layout.PizzaResultModel(2);
             kitchen.StartDessertAtStep(DessertType.Pizza, 2);
-            Layout.Cooking(kitchen).SetStepResultTransform(Layout.ToppingPlates(3, 4));
+            var dishes = Layout.ToppingPlates(3, 4);
+            // The dish served first (the last) holds its plate off the dish's origin.
+            var firstPlate = dishes.GetChild(2).Find("Plate");
+            firstPlate.localPosition = new Vector3(0f, 0.02f, 0.03f);
+            Layout.Cooking(kitchen).SetStepResultTransform(dishes);
 
             var step = Steps.Live<PizzaStepController>();
             var general = step.transform.Find("GeneralParent");
@@ -47,6 +51,13 @@ namespace Baking.Tests
             Steps.Until(() => shaker.selfCollider.enabled && Layout.RaycasterOn(), 5f, "the cheese shaker ready");
             Layout.Stroke(shaker.transform, groups.Select(g => g.position));
             Assert.All(groups, g => Assert.True(g.Cast<Transform>().All(slice => slice.gameObject.activeSelf)));
+
+            // Toppings let go off the base go back onto their plate.
+            PizzaIngredientController dish = null;
+            Steps.Until(() => (dish = general.GetComponentInChildren<PizzaIngredientController>()) != null && Layout.RaycasterOn(), 3f, "the first plate");
+            KitchenStepLayouts.DragTo(firstPlate, firstPlate.position + new Vector3(-0.1f, 0f, 0f));
+            Steps.Near(firstPlate.localPosition, dish.ingredientParent.localPosition);
+            Assert.Equal(4, dish.GetIngredientCount());
 
             Assert.Equal(3, Layout.DragPlatesOntoTheBase(general));
 
