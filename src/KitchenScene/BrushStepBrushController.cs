@@ -78,6 +78,7 @@ namespace KitchenScene
                     selfCollider.enabled = false;
                 }
                 isDragging = true;
+                lastMousePosition = Input.mousePosition;
                 // This distance is measured from the camera controller's transform, but OnDrag
                 // converts the position with mainCamera.
                 distanceToCamera = (BaseCameraController.currentCameraController.transform.position - transform.position).magnitude;

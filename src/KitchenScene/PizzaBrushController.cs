@@ -128,8 +128,7 @@ namespace KitchenScene
                 }
                 
                 draggingIntervalCountDown -= Time.deltaTime;
-                // The first frame compares against the field's starting zero, so it can register
-                // one large movement.
+                // The first frame compares against the press position set in OnPointerDown.
                 var delta = (Vector2)(Input.mousePosition - lastMousePosition);
                 lastMousePosition = Input.mousePosition;
                 
@@ -204,6 +203,7 @@ namespace KitchenScene
             {
                 isDragging = true;
                 this.initialPosition = transform.position;
+                lastMousePosition = Input.mousePosition;
 
                 distanceToCamera = (transform.position - mainCamera.transform.position).magnitude;
                 
