@@ -94,7 +94,10 @@ namespace KitchenScene
                 else
                 {
                     IsDrag = false;
-                    drggingAudio.Stop();
+                    if (drggingAudio != null)
+                    {
+                        drggingAudio.Stop();
+                    }
                 }
 
                 lastMousePosition = Input.mousePosition;
