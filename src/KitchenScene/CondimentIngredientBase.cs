@@ -343,6 +343,7 @@ namespace KitchenScene
                 if (!pourState)
                 {
                     pouringParticles.Stop();
+                    aud.Stop();
                 }
                 else
                 {
