@@ -49,6 +49,7 @@ namespace KitchenScene
             userClickEffect.gameObject.SetActive(false);
 
             userClickEffect.GetComponent<BaseInputDetector>().InitActions(null, null, null, null, null, OnUserClick);
+            onUserClickIEnumerator = null;
         }
 
         public void StartFlying()
