@@ -240,8 +240,8 @@ namespace KitchenScene
 
         public void StartPullOutIndication()
         {
-            // Uses the push-in anchor, rotated 180 degrees so the arrow points the other way.
-            uiCanvasController.indicationPanelController.StartArrowIndication((Vector2)mainCameraController.camera.WorldToScreenPoint(pushInIndicationPosition.position), new Vector3(0, 0, 180), Vector3.one, new Vector2(0, uiCanvasController.canvasSize.y * 0.1f), true, true);
+            // Rotated 180 degrees so the arrow points the other way.
+            uiCanvasController.indicationPanelController.StartArrowIndication((Vector2)mainCameraController.camera.WorldToScreenPoint(pullOutIndicationPosition.position), new Vector3(0, 0, 180), Vector3.one, new Vector2(0, uiCanvasController.canvasSize.y * 0.1f), true, true);
         }
     }
 }
