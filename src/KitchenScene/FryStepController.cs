@@ -148,6 +148,7 @@ namespace KitchenScene
             float elapseTime = 0f;
             mainCameraController.SwitchPhysicsRaycaster(true);
             
+            indicationController.gameObject.SetActive(true);
             indicationController.indicationCountDown = 0.5f;
             indicationController.isIndicationCountingDown = true;
             
