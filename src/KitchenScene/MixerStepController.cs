@@ -204,10 +204,7 @@ namespace KitchenScene
             {
                 if (mixModelController.IsMixing)
                 {
-                    // In the first phase the percentage is divided by tweenBeginTime + 0.3, so it
-                    // never reaches 1. For example, 2.67 / 2.97 is about 0.9, which leaves the
-                    // ingredient pre-tweens short of their end pose.
-                    percentPoint = currentTime / (tweenBeginTime + 0.3f);
+                    percentPoint = currentTime / tweenBeginTime;
 
                     if (currentTime > 0.3f)
                     {
@@ -314,7 +311,7 @@ namespace KitchenScene
                 yield return null;
             }
 
-            tweenDough.Init(Vector3.zero, new Vector3(0, 3600f, 0), 50f, 0f, false);
+            tweenDough.Init(Vector3.zero, new Vector3(0, 3600f, 0), 50f, 0f, true);
 
             progressController.Hide(0.5f);
             // The step waits for the player to let go before stopping the spin and hiding the raw
