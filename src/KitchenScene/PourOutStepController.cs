@@ -26,6 +26,8 @@ namespace KitchenScene
 
 		int times;
 
+		Quaternion plateRotation;
+
 		Vector3[] dropPointList;
 
 		protected void Awake()
@@ -93,6 +95,7 @@ namespace KitchenScene
 			// becomes infinity.
 			times = resultTra.childCount;
 			rotateValue = 360f / times;
+			plateRotation = resultParent.localRotation;
 
 			dropPointList = new Vector3[dropPoint.childCount];
 			for (int i = 0; i < dropPointList.Length; i++) {
@@ -162,6 +165,7 @@ namespace KitchenScene
 
 			times = resultTra.childCount;
 			rotateValue = 360f / times;
+			plateRotation = resultParent.localRotation;
 
 			dropPointList = new Vector3[dropPoint.childCount];
 			for (int i = 0; i < dropPointList.Length; i++) {
@@ -237,9 +241,10 @@ namespace KitchenScene
 		{
 			times--;
 
-			// Adds to the current angle each time, so the turns accumulate to a full circle after
-			// the last drop.
-			resultParent.DOLocalRotateQuaternion (Quaternion.Euler(resultParent.localEulerAngles + new Vector3 (0, rotateValue, 0)), 1);
+			// Adds to the previous turn's target angle each time, so the turns accumulate to a full
+			// circle after the last drop even while a turn is still running.
+			plateRotation = Quaternion.Euler(plateRotation.eulerAngles + new Vector3 (0, rotateValue, 0));
+			resultParent.DOLocalRotateQuaternion (plateRotation, 1);
 		}
 	}
 }
