@@ -124,13 +124,12 @@ namespace KitchenScene
 
         public void LoadPudding(float time, float delay)
         {
-            // The tween starts at once, but the layer is only made visible after the delay. It
-            // therefore grows unseen, and if time is shorter than delay it shows up already full.
+            // The tween waits for the same delay that makes the layer visible, so it grows in view.
             Invoke("TurnOnPuddingTransform", delay);
             puddingTweenPosition.Init(puddingEmptyPosition, puddingFullPosition,
-                time, 0f, true);
+                time, delay, true);
             puddingTweenScale.Init(new Vector3(0.9f, 0f, 0.9f), Vector3.one,
-                time, 0f, true);
+                time, delay, true);
             // Removing the collider means a filled cup can no longer be picked.
             Destroy(selfCollider);
         }
