@@ -564,6 +564,7 @@ namespace KitchenScene
             var tweenerBase = HintBox.GetComponent<LDFW.Tweener.LDFWTweenScale>();
             // When the scale tween ends, the clone is returned to the HintBox's parent so it no
             // longer follows HintBox.
+            tweenerBase.tweenEndEvent.RemoveAllListeners();
             tweenerBase.tweenEndEvent.AddListener(() => {
                 if (hintObjTemp != null)
                     hintObjTemp.parent = HintBox.parent;
