@@ -18,9 +18,11 @@ namespace KitchenScene
         }
 
         public void Reset () {
-            // Every reset adds another scale tweener and keeps only the newest; the sieve is reset
+            // The scale tweener is added once and re-initialised on every reset; the sieve is reset
             // afterwards so it starts from zero drag time.
-            flourDownTweener = flourDown.gameObject.AddComponent<LDFWTweenScale> ().Init (Vector3.zero, Vector3.one, 0.5f, 0, false) as LDFWTweenScale;
+            if (flourDownTweener == null)
+                flourDownTweener = flourDown.gameObject.AddComponent<LDFWTweenScale> ();
+            flourDownTweener.Init (Vector3.zero, Vector3.one, 0.5f, 0, false);
             currentPercentage = 0;
             flourSifter.Reset ();
         }
