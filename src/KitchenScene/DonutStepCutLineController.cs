@@ -56,7 +56,7 @@ namespace KitchenScene
         /// </summary>
         public void OnPointerEnter(PointerEventData eventData)
         {
-            if (!isDragging)
+            if (!isDragging && Input.GetMouseButton(0))
             {
                 isDragging = true;
                 pointerDownPosition = eventData.position;
