@@ -42,6 +42,7 @@ namespace KitchenScene
 
                 elapsedTime += Time.deltaTime;
             }
+            this.meshRenderer.SetBlendShapeWeight(0, 100f);
 
             this.isDragSuccess = true;
 
