@@ -222,9 +222,12 @@ namespace KitchenScene
             // skip this wait.
             isTouchDirect = false;
             StartPushInIndication();
-            // Adds a new TouchScript on every run; the take-out step reuses whichever one
-            // GetComponent finds first.
-            OvenModel.gameObject.AddComponent<TouchScript>().Init(OnTouchDerect);
+            // One TouchScript is kept on the oven and re-initialised on every run; the take-out
+            // step reuses it.
+            var touchScript = OvenModel.GetComponent<TouchScript>();
+            if (touchScript == null)
+                touchScript = OvenModel.gameObject.AddComponent<TouchScript>();
+            touchScript.Init(OnTouchDerect);
             //交互
             while (!isTouchDirect)
             {
