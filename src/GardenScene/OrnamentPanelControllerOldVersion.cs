@@ -66,6 +66,8 @@ namespace GardenScene
         };
 
             ornamentInstanceDictionary = new Dictionary<OrnamentType, List<OrnamentUIControllerOldVersion>>();
+            // A reopened panel drops the containers of its last opening before building new ones.
+            scrollRect.content.DestroyAllChildren();
             // The loop bound 5 must match the lengths of resources, originalScaleArray and
             // originalRotationArray.
             for (int i = 0; i < 5; i++)

@@ -154,9 +154,9 @@ namespace GardenScene
                 BakingCommon.Singleton<OrnamentPanelControllerOldVersion>.Instance.SwitchTopMask(false);
             }
 
-            // Runs after a drag too; a successful drop sets isSelected, so that case skips this
-            // branch.
-            if (!isSelected)
+            // Runs only when no drag happened; the drag branch above already divided the press
+            // factor out.
+            else if (!isSelected)
             {
                 targetModelTransform.localScale /= 1.2f;
             }

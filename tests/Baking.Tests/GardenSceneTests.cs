@@ -69,6 +69,33 @@ namespace Baking.Tests
         }
 
         [Fact]
+        public void OrnamentDroppedOnNothingGoesBackToItsPanelScale()
+        {
+            var garden = Load(DessertType.Donut);
+            Engine.RunFor(2f);
+            var entry = garden.OrnamentEntry(OrnamentType.Chair, 2);
+            var scale = entry.targetModelTransform.localScale;
+
+            UIDrag(entry.gameObject, new Vector2(1700f, 500f), new Vector2(-40f, 0f), new Vector2(5f, 1075f));
+
+            MixStirBoilLayout.Near(scale, entry.targetModelTransform.localScale);
+            Assert.False(entry.checkMarkTransform.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ReopenedOrnamentPanelHoldsEachOrnamentOnce()
+        {
+            var garden = Load(DessertType.Donut);
+            Engine.RunFor(2f);
+            garden.ToCharacterStep();
+
+            GardenSceneGameManager.Instance.SelectOrnamentStep();
+            Engine.RunUntil(() => garden.ornamentCloseButton.transform.localScale.x > 0.99f, 10f);
+
+            Assert.Equal(20, garden.ornamentPanelController.scrollRect.content.childCount);
+        }
+
+        [Fact]
         public void VerticalDragOnTheOrnamentListOnlyScrolls()
         {
             var garden = Load(DessertType.Donut);
