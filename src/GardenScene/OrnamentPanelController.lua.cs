@@ -48,7 +48,12 @@ namespace GardenScene
                 // Needs at least five children under the scroll content, one per ornament path,
                 // and the old ornament models inside them are removed first.
                 scrollRect.content.GetChild(i).DestroyAllChildren();
-                scrollRect.content.GetChild(i).gameObject.AddComponent<OrnamentUIController>().Reset(ornamentPathArray[i], ornamentScaleArray[i], ornamentRotationArray[i]);
+                // A slot keeps the controller an earlier reset gave it.
+                if (scrollRect.content.GetChild(i).GetComponent<OrnamentUIController>() == null)
+                {
+                    scrollRect.content.GetChild(i).gameObject.AddComponent<OrnamentUIController>();
+                }
+                scrollRect.content.GetChild(i).GetComponent<OrnamentUIController>().Reset(ornamentPathArray[i], ornamentScaleArray[i], ornamentRotationArray[i]);
             }
 
             // One frame lets the new slots settle before the content slide-in tween starts.
