@@ -102,8 +102,7 @@ namespace GardenScene
                 // spacing is used, starting 1.3 times the left leg's share along the path.
                 if (characterUIControllerList.Count == 4)
                 {
-                    characterUISectionDistance = 180f;
-                    sectionPercentage = characterUISectionDistance / totalPathDistance;
+                    sectionPercentage = 180f / totalPathDistance;
                     firstCharacterPathPercentage = path0Distance / totalPathDistance * 1.3f;
                 }
 
@@ -182,6 +181,8 @@ namespace GardenScene
             {
                 centerList[i].SetTargetPercentage(path0Percentage + i * step);
             }
+            // The next drag goes on from the snapped row: its first center character stays put.
+            firstCharacterPathPercentage = path0Percentage - leftList.Count * characterUISectionDistance / totalPathDistance;
         }
 
         public Vector2 GetTargetPositionBasedOnPercentage(float percentage)
@@ -257,7 +258,7 @@ namespace GardenScene
         {
             // This is where the first character must sit so that the whole row, spaced one section
             // apart, ends exactly at the right corner.
-            return (path0Distance + path1Distance - characterUISectionDistance * characterUIControllerList.Count) / totalPathDistance;
+            return (path0Distance + path1Distance - characterUISectionDistance * (characterUIControllerList.Count - 1)) / totalPathDistance;
         }
 
         private float CalculateFirstCharacterPathPercentageUpperBound()

@@ -190,6 +190,7 @@ namespace GardenScene
             else
             {
                 Destroy(tempCup.gameObject);
+                shadow.SetActive(true);
             }
         }
 

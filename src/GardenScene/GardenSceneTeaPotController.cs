@@ -114,9 +114,10 @@ namespace GardenScene
                 teaCupTargetCollider.enabled = false;
                 //player put back
                 container.position = initialPosition;
+                //开启蒸汽
+                if (!haveLid)
+                steamEffect.gameObject.SetActive(true);
             }
-            //开启蒸汽
-            steamEffect.gameObject.SetActive(true);
         }
 
         public bool OnDroppedToTeaCup(GardenSceneTeaCupController teaCupController)

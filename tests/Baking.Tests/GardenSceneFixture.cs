@@ -28,6 +28,7 @@ namespace Baking.Tests
         public static readonly CharacterType[] Guests =
         {
             CharacterType.QiQi, CharacterType.ChangJingLu, CharacterType.CiWei, CharacterType.HeMa, CharacterType.LaoShu,
+            CharacterType.HuLi, CharacterType.TuZi, CharacterType.FengHou,
         };
 
         static readonly string[] OrnamentResources = { "GardenScene/yizi", "GardenScene/zhuobu", "GardenScene/plate", "GardenScene/chabei", "GardenScene/chahu" };

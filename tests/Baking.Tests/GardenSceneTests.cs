@@ -143,6 +143,21 @@ namespace Baking.Tests
         }
 
         [Fact]
+        public void GuestRowDraggedAgainAfterItSnappedMovesOnFromWhereItSnapped()
+        {
+            var garden = Load(DessertType.Donut);
+            garden.ToCharacterStep();
+            UIDrag(garden.slots[0].gameObject, new Vector2(800f, 100f), new Vector2(40f, 0f), new Vector2(1100f, 100f));
+            float snapped = garden.slots[0].GetTargetPercentage();
+
+            var data = new PointerEventData(EventSystem.current) { position = new Vector2(800f, 100f), delta = new Vector2(-10f, 0f) };
+            garden.slots[0].OnPointerDown(data);
+            garden.slots[0].OnDrag(data);
+
+            Assert.InRange(garden.slots[0].GetTargetPercentage(), snapped - 0.01f, snapped - 0.001f);
+        }
+
+        [Fact]
         public void GuestDroppedOnAChairSitsOnTheCurrentChair()
         {
             var garden = Load(DessertType.Donut);
