@@ -116,7 +116,7 @@ namespace GardenScene
                 container.position = initialPosition;
                 //开启蒸汽
                 if (!haveLid)
-                steamEffect.gameObject.SetActive(true);
+                    steamEffect.gameObject.SetActive(true);
             }
         }
 
