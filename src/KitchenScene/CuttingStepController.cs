@@ -215,7 +215,7 @@ namespace KitchenScene
                 {
                     // Each action entry reads its own node as "Action" + currentActionIndex when
                     // it runs, so the entries added here have to line up with the XML action
-                    // numbers. Types that add nothing here take no turn in the list.
+                    // numbers, so every supported type adds exactly one entry.
                     switch (tempIngredientData.SelectSingleNode("Action" + actionIndex).Attributes["type"].Value)
                     {
                         case "LoadIngredient":
@@ -227,6 +227,7 @@ namespace KitchenScene
                             break;
 
                         case "CacheFirst":
+                            stepActionList.Add(CacheFirstStep);
                             break;
 
                         case "CacheLast":
@@ -242,6 +243,7 @@ namespace KitchenScene
                             break;
 
                         case "RetrieveCacher":
+                            stepActionList.Add(RetrieveCachedIngredient);
                             break;
 
                         case "ChopCut":
@@ -261,6 +263,8 @@ namespace KitchenScene
                             break;
 
                         case "FalseCut":
+                            // No false-cut step is here; this no-op entry only takes the turn.
+                            stepActionList.Add(IncrementIngredientIndex);
                             break;
 
                         case "Wait":
@@ -268,6 +272,7 @@ namespace KitchenScene
                             break;
 
                         case "DuplicateCurrentIngredientToCache":
+                            stepActionList.Add(DuplicateCurrentIngredientToCacheStep);
                             break;
 
                         case "CacheResultPlate":
@@ -1099,7 +1104,7 @@ namespace KitchenScene
                         // Pieces made earlier in this stroke are listed in
                         // processedComponentString by name and skipped, so a stroke does not
                         // re-cut its own new pieces.
-                        if (processedComponentString.Contains(raycastHitInfo.transform.name) == false)
+                        if (processedComponentString.Contains(" " + raycastHitInfo.transform.name + " ") == false)
                             processedComponentString = CutIngredientsBasedOnPlane(raycastHitInfo.transform, plane, processedComponentString, turnOnKinetic, applyMovement);
                     }
                 }
@@ -1265,7 +1270,7 @@ namespace KitchenScene
                       float.Parse(actionData.SelectSingleNode("Last").SelectSingleNode("LDFWTweenRotation").Attributes["delay"].Value),
                       true
                       );
-                    currentActionTime = Mathf.Max(longestActionTime, float.Parse(actionData.SelectSingleNode("Last").SelectSingleNode("LDFWTweenRotation").Attributes["time"].Value));
+                    currentActionTime = Mathf.Max(currentActionTime, float.Parse(actionData.SelectSingleNode("Last").SelectSingleNode("LDFWTweenRotation").Attributes["time"].Value));
                 }
                 if (actionData.SelectSingleNode("Last").SelectSingleNode("LDFWTweenScale") != null)
                 {
@@ -1276,7 +1281,7 @@ namespace KitchenScene
                       float.Parse(actionData.SelectSingleNode("Last").SelectSingleNode("LDFWTweenScale").Attributes["delay"].Value),
                       true
                       );
-                    currentActionTime = Mathf.Max(longestActionTime, float.Parse(actionData.SelectSingleNode("Last").SelectSingleNode("LDFWTweenScale").Attributes["time"].Value));
+                    currentActionTime = Mathf.Max(currentActionTime, float.Parse(actionData.SelectSingleNode("Last").SelectSingleNode("LDFWTweenScale").Attributes["time"].Value));
                 }
             }
 
@@ -1296,7 +1301,7 @@ namespace KitchenScene
                 Destroy(tempChild.GetComponent<LDFWTweenScale>());
             }
 
-            if(actionData.SelectSingleNode("Last").Attributes["setAsCurrentIngredient"] != null)
+            if(actionData.SelectSingleNode("Last") != null && actionData.SelectSingleNode("Last").Attributes["setAsCurrentIngredient"] != null)
             {
                 currentIngredient = tempChild;
                 currentShatterTool = last.GetComponent<ShatterTool>();
@@ -1389,7 +1394,7 @@ namespace KitchenScene
                   float.Parse(actionData.SelectSingleNode("Last").SelectSingleNode("LDFWTweenRotation").Attributes["delay"].Value),
                   true
                   );
-                currentActionTime = Mathf.Max(longestActionTime, float.Parse(actionData.SelectSingleNode("Last").SelectSingleNode("LDFWTweenRotation").Attributes["time"].Value));
+                currentActionTime = Mathf.Max(currentActionTime, float.Parse(actionData.SelectSingleNode("Last").SelectSingleNode("LDFWTweenRotation").Attributes["time"].Value));
             }
             if (actionData.SelectSingleNode("Last").SelectSingleNode("LDFWTweenScale") != null)
             {
@@ -1400,7 +1405,7 @@ namespace KitchenScene
                   float.Parse(actionData.SelectSingleNode("Last").SelectSingleNode("LDFWTweenScale").Attributes["delay"].Value),
                   true
                   );
-                currentActionTime = Mathf.Max(longestActionTime, float.Parse(actionData.SelectSingleNode("Last").SelectSingleNode("LDFWTweenScale").Attributes["time"].Value));
+                currentActionTime = Mathf.Max(currentActionTime, float.Parse(actionData.SelectSingleNode("Last").SelectSingleNode("LDFWTweenScale").Attributes["time"].Value));
             }
 
             yield return new WaitForSeconds(Mathf.Max(longestActionTime, currentActionTime));
@@ -1451,7 +1456,7 @@ namespace KitchenScene
 
             // A setAsCurrentIngredient attribute on First, with any value, makes the first piece
             // the working ingredient.
-            if (actionData.SelectSingleNode("First").Attributes["setAsCurrentIngredient"] != null)
+            if (actionData.SelectSingleNode("First") != null && actionData.SelectSingleNode("First").Attributes["setAsCurrentIngredient"] != null)
             {
                 currentIngredient = first;
                 currentShatterTool = first.GetComponent<ShatterTool>();

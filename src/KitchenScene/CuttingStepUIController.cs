@@ -134,9 +134,8 @@ namespace KitchenScene
         }
 
         /// <summary>
-        /// A swipe counts only when it leaves the strip within 30 degrees of the target direction.
-        /// The raw difference is used, so angles near the 0/360 wrap (e.g. 355 vs 5) fail even when
-        /// close.
+        /// A swipe counts only when it leaves the strip within 30 degrees of the target direction,
+        /// measured across the 0/360 wrap (e.g. 269 and -89 are 2 degrees apart).
         /// </summary>
         public void OnCutlinePointerExit(PointerEventData eventData)
         {
@@ -146,7 +145,7 @@ namespace KitchenScene
 
                 float thisAngle = CalculateAngleBasedOnTwoPoints(cutlinePointerDownPosition, eventData.position);
 
-                if (Mathf.Abs(targetSlideAngle - thisAngle) < 30f)
+                if (Mathf.Abs(Mathf.DeltaAngle(targetSlideAngle, thisAngle)) < 30f)
                 {
                     // Hides the panel before invoking the callback so the callback can open
                     // another panel without this call hiding it afterwards.

@@ -35,6 +35,7 @@ namespace KitchenScene
             emptyGO.transform.localPosition = new Vector3(-0.1f, 0f, 0f);
             shredderEndPosition = emptyGO.transform.position;
 
+            isTopReached = false;
             isBottomReached = false;
         }
 

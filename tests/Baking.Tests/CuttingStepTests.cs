@@ -166,6 +166,52 @@ namespace Baking.Tests
             Assert.True(cheese.isBottomReached);
         }
 
+        [Fact]
+        public void CacheCopyAndFalseCutActionsEachReadTheirOwnNode()
+        {
+            // The sausage copied into the cacher and back, then its last and first pieces set aside,
+            // with neither a First node on CacheLast nor a Last node on CacheFirst.
+            EditCuttingSetting(doc => doc.SelectSingleNode("CuttingBoard/Ingredients/Sausage").InnerXml =
+                doc.SelectSingleNode("CuttingBoard/Ingredients/Sausage/Action0").OuterXml +
+                "<Action1 type=\"DuplicateCurrentIngredientToCache\" name=\"SausageCopy\" /><Action2 type=\"FalseCut\" />" +
+                "<Action3 type=\"RetrieveCacher\" cachedIndex=\"0\"><LDFWTweenPosition to=\"0.2,0,0\" time=\"0.2\" delay=\"0\" /></Action3>" +
+                "<Action4 type=\"CacheLast\"><Last><LDFWTweenPosition to=\"0,0,0.3\" time=\"0.2\" delay=\"0\" /></Last></Action4>" +
+                "<Action5 type=\"CacheFirst\"><First><LDFWTweenPosition to=\"0,0,-0.3\" time=\"0.2\" delay=\"0\" /></First></Action5>" +
+                "<Action6 type=\"Wait\" time=\"5\" />");
+            StartPizza("Sausage");
+            var cacher = general.Find("IngredientCacher");
+            Until(() => cacher.childCount == 2 && pieces.childCount == 0, 10f, "both pieces set aside");
+            Engine.RunFor(0.5f);
+            Assert.Equal(new[] { "SausageCopy", "CurrentIngredient" }, Children(cacher).Select(c => c.name));
+            Assert.Equal(new Vector3(0f, 0f, 0.3f), cacher.GetChild(0).localPosition);
+            Assert.Equal(-0.3f, cacher.GetChild(1).localPosition.z, 3);
+        }
+
+        [Fact]
+        public void SwipeAlongAVerticalGuideLineCutsEvenWhenItDriftsSideways()
+        {
+            EditCuttingSetting(doc =>
+            {
+                var cutline = (System.Xml.XmlElement)doc.SelectSingleNode("CuttingBoard/Ingredients/GreenPepper/Action1");
+                cutline.SetAttribute("from", "0,0.02,-0.15");
+                cutline.SetAttribute("to", "0,0.02,0.15");
+            });
+            StartPizza("GreenPepper");
+            var guide = ui.transform.Find("CutUI/InputDetector").GetComponent<BaseInputDetector>();
+            Until(() => ui.uiList[0].gameObject.activeSelf, 5f, "the pepper's guide line");
+            Swipe(guide, new Vector2(960f, 300f), new Vector2(950f, 800f));
+            Until(() => pieces.childCount + general.Find("IngredientCacher").childCount == 2, 1f, "the pepper halved");
+        }
+
+        // Registers the shipped cutting setting with that change made to it.
+        static void EditCuttingSetting(System.Action<System.Xml.XmlDocument> change)
+        {
+            var doc = new System.Xml.XmlDocument();
+            doc.LoadXml(Resources.Load<TextAsset>(CuttingDir + "CutStageSetting").text);
+            change(doc);
+            Resources.Register(CuttingDir + "CutStageSetting", new TextAsset(doc.OuterXml));
+        }
+
         static void Swipe(BaseInputDetector detector, Vector2 from, Vector2 to)
         {
             detector.OnPointerEnter(Pointer(from));

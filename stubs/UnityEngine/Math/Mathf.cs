@@ -20,6 +20,8 @@ namespace UnityEngine
         public static int Clamp(int v, int min, int max) { return v < min ? min : (v > max ? max : v); }
         public static float Clamp01(float v) { return v < 0f ? 0f : (v > 1f ? 1f : v); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+        // Shortest signed difference from current to target in degrees, in -180..180.
+        public static float DeltaAngle(float current, float target) { float d = (target - current) - Floor((target - current) / 360f) * 360f; return d > 180f ? d - 360f : d; }
         // Critically damped spring: closed form of x'' = -2w x' - w^2 x with exp(-wt) approximated by a Taylor series.
         public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime, float maxSpeed, float deltaTime)
         {
