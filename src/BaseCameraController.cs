@@ -82,8 +82,8 @@ public abstract class BaseCameraController : MonoBehaviour
 		{
 			camera.transform.position =
 				oriCameraPosition + (targetCameraPosition - oriCameraPosition) * TweenFunction(time / tweenTime);
-			camera.transform.eulerAngles =
-				oriCameraRotation + (targetCameraRotation - oriCameraRotation) * TweenFunction(time / tweenTime);
+			camera.transform.rotation = Quaternion.SlerpUnclamped(Quaternion.Euler(oriCameraRotation),
+				Quaternion.Euler(targetCameraRotation), TweenFunction(time / tweenTime));
 			camera.fieldOfView = oriCameraFieldOfView
 			                     + (targetCameraFieldOfView - oriCameraFieldOfView) * TweenFunction(time / tweenTime);
 			camera.nearClipPlane = oriCameraNearClipPlane + (targetCameraNearClipPlane - oriCameraNearClipPlane)
@@ -124,7 +124,10 @@ public abstract class BaseCameraController : MonoBehaviour
 		                                                                   targetPosition,
 		                                                                   time, delay, true, true);
 		gameObject.AddComponent<LDFWTweenWorldRotation>().InitAutoDestroyComponent(transform.eulerAngles,
-		                                                                   targetRotation,
+		                                                                   transform.eulerAngles + new Vector3(
+		                                                                       Mathf.DeltaAngle(transform.eulerAngles.x, targetRotation.x),
+		                                                                       Mathf.DeltaAngle(transform.eulerAngles.y, targetRotation.y),
+		                                                                       Mathf.DeltaAngle(transform.eulerAngles.z, targetRotation.z)),
 		                                                                   time, delay, true, true);
 	}
 

@@ -191,6 +191,8 @@ namespace KitchenScene
                     pastryMoldGunOperationEggTart.enabled = false;
                 if (pastryMoldGunOperationCake != null)
                     pastryMoldGunOperationCake.enabled = false;
+                if (pastryMoldGunOperationZoomIn != null)
+                    pastryMoldGunOperationZoomIn.enabled = false;
                 if (donutDoughShaping != null)
                     donutDoughShaping.enabled = false;
                 if (donutDoughShaping2 != null)

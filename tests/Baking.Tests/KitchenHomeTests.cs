@@ -117,5 +117,18 @@ namespace Baking.Tests
             Assert.Equal(Vector3.zero, circle.localScale);
             Assert.False(panel.circleIndicationController.isIndicationCountingDown);
         }
+
+        [Fact]
+        public void ACameraMoveAcrossNorthTurnsTheShortWayAndNoStationCameraRendersOnItsOwn()
+        {
+            var kitchen = KitchenSceneFixture.Load();
+            Assert.False(kitchen.mainCamera.pastryMoldGunOperationZoomIn.enabled);
+
+            kitchen.mainCamera.transform.eulerAngles = new Vector3(0f, 350f, 0f);
+            kitchen.mainCamera.oven.transform.eulerAngles = new Vector3(0f, 10f, 0f);
+            float time = kitchen.mainCamera.MoveToOvenCamera();
+            Engine.RunFor(time * 0.5f);
+            Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 350f, 0f), kitchen.mainCamera.transform.rotation) <= 20.01f);
+        }
     }
 }
