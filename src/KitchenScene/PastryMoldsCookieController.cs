@@ -95,6 +95,7 @@ namespace KitchenScene
             }
             else
             {
+                ingredientScaleTweener.SetToPercentagePoint(1);
                 ingredientPositionTweener.SetToPercentagePoint((pastryMoldsLevel - 0.5f) / 0.5f);
             }
         }

@@ -62,7 +62,7 @@ namespace KitchenScene
 
                 if ( shouldDrag )
                 {
-                    this.initialPosition = this.transform.position;
+                    this.initialPosition = this.transform.parent.position;
                     this.distanceToCamera = (mainCamera.transform.position - this.transform.parent.position).magnitude;
 
                     OnDrag(eventData);

@@ -46,8 +46,8 @@ namespace KitchenScene
             // Releasing ends the gesture, and later drag events are ignored until a new press.
             if (isPointerDown == true)
             {
-                // The start point is not moved after a spin, so every drag event beyond the
-                // threshold calls the spin and sound again until release.
+                // The start point moves to where each spin fired, so one slide past the
+                // threshold spins once.
                 isPointerDown = false;
             }
         }
@@ -63,7 +63,8 @@ namespace KitchenScene
                 // Check the slide distance is valid
                 if (slideDistance.magnitude > targetSlideDistance)
                 {
-                    // Spin pastry mold
+                    // Spin pastry mold; the next spin needs a new full slide from here
+                    initialPosition = eventData.position;
                     pastryMoldsStepController.SpinPastryParent();
                     // Play sliding sound effect
                     SoundManager.Instance.PlaySound("03012", 0f);

@@ -69,6 +69,7 @@ namespace Baking.Tests
             {
                 Assert.Equal("CookieMold0", mould.name);
                 Assert.True(mould.GetComponent<PastryMoldsCookieController>().GetPastryMoldsLevel() > 0.95f);
+                Steps.Near(new Vector3(1f, -1f, 1f), mould.Find("ingredient").localScale);
             }
         }
 
@@ -128,6 +129,46 @@ namespace Baking.Tests
                 Assert.True(cream.GetPastryMoldsLevel() > 0.95f);
                 Assert.Single(part.Cast<Transform>(), c => c.name == "StrawberryPiece");
             }
+        }
+
+        [Fact]
+        public void ASwipeThatGoesOnSpinsTheCakeOnceAndAStrokeLeavesTheKnifeJointWhereItWas()
+        {
+            var kitchen = KitchenSceneFixture.Load();
+            Layout.AimStations(kitchen);
+            Layout.PastryMoldsStep();
+            Layout.Cake();
+            // The blade sits off its joint.
+            ((GameObject)Resources.Load("KitchenScene/BrushStep/CreamBowl")).transform.Find("KnifeJoint/Knife").localPosition = new Vector3(0f, 0f, 0.01f);
+            kitchen.StartDessertAtStep(DessertType.Cake, 3);
+
+            var general = Steps.Live<PastryMoldsStepController>().transform.Find("GeneralParent");
+            var tray = general.Find("PastryParent");
+            var arrow = general.Find("CakeCreamSpinArrow");
+            Steps.Until(() => arrow.GetComponent<Collider>().enabled && Layout.RaycasterOn(), 10f, "the spin arrow shown");
+
+            // The finger keeps moving a little for two seconds after the swipe: one spin, over by then.
+            var at = Steps.ScreenOf(arrow);
+            EventSystem.current.Press(at);
+            float turnedFrom = tray.eulerAngles.y, turnedTo = 0f;
+            for (int i = 0; i < 120; i++)
+            {
+                EventSystem.current.Drag(at + new Vector2(-200f - i * 0.5f, 0f));
+                Engine.Step();
+                if (i == 90)
+                {
+                    turnedTo = tray.eulerAngles.y;
+                }
+            }
+            Assert.NotEqual(turnedFrom, turnedTo);
+            Assert.Equal(turnedTo, tray.eulerAngles.y, 2);
+            EventSystem.current.Release(at + new Vector2(-260f, 0f));
+
+            var knife = Layout.ReadyKnife();
+            var joint = knife.transform.parent.position;
+            var parts = tray.Cast<Transform>().Select(t => t.GetComponent<CakeBrushIngredientController>()).ToArray();
+            Layout.Cream(knife, parts, Layout.OuterStrip);
+            Steps.Near(joint, knife.transform.parent.position);
         }
     }
 }
