@@ -91,7 +91,8 @@ public class PastryMoldGunController : MonoBehaviour
         else
         {
             SoundManager.Instance.PlaySound("04010", 0, true, false, false);
-            gunHandPositionTweener.PlayReverse();
+            gunHandPositionTweener.SwitchFromAndTo();
+            gunHandPositionTweener.Play();
         }
     }
 

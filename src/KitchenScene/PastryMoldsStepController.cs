@@ -696,6 +696,7 @@ namespace KitchenScene
             {
                 Destroy(positionTweener.gameObject);
             });
+            positionTweener.gameObject.SetActive(true);
             positionTweener.Play();
             pastryParent.GetComponent<Collider>().enabled = true;
             if (spinPastryParentIEnumerator != null)
@@ -834,7 +835,7 @@ namespace KitchenScene
             LDFWTweenPosition tweener = pastryMoldGunController.GetComponent<LDFWTweenPosition>();
             tweener.SwitchFromAndTo();
             tweener.Play();
-            yield return tweener.duration;
+            yield return new WaitForSeconds(tweener.duration);
         }
 
         void HidePastryMoldsGun()
