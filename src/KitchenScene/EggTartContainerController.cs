@@ -49,6 +49,8 @@ namespace KitchenScene
 
         public void PointerDownCallBack(PointerEventData eventData)
         {
+            // Off until the spin ends, so taps during the 0.5 s spin are not counted.
+            inputCollider.enabled = false;
             currentPressCount++;
             // With a target of 3, each press adds about 33.3 to the shape weight, reaching 100 on
             // the third.

@@ -53,5 +53,29 @@ namespace Baking.Tests
             Assert.All(tarts, t => Assert.NotNull(t.GetComponent<EggTartController>()));
             Assert.All(tarts, t => Assert.Null(t.GetComponent<EggTartContainerController>()));
         }
+
+        [Fact]
+        public void TapsDuringTheSpinOfAPressAreNotCounted()
+        {
+            var kitchen = KitchenSceneFixture.Load();
+            OtherStep("StirStep", true);
+            OtherStep("PastryMoldsStep", false);
+            EggTartStep(kitchen);
+            kitchen.StartDessert(DessertType.EggTart);
+            EggTartContainerController tartCase = null;
+            Until(() => (tartCase = Object.FindObjectsOfType<EggTartContainerController>().FirstOrDefault(c => c.buttonIndication != null)) != null, 10f, "tart case");
+            var shell = tartCase.transform.GetChild(0).GetChild(0).GetComponent<SkinnedMeshRenderer>();
+            var at = KitchenSceneFixture.ScreenPoint(tartCase.transform.position);
+
+            for (int tap = 0; tap < 4; tap++)
+            {
+                EventSystem.current.Click(at);
+                Engine.RunFor(0.1f);
+            }
+            Assert.Equal(100f / 3f, shell.GetBlendShapeWeight(0), 3);
+            Engine.RunFor(0.2f);
+            Assert.False(tartCase.isEggTartFinished);
+            Assert.Equal(120f, tartCase.transform.localEulerAngles.y, 1);
+        }
     }
 }
