@@ -103,9 +103,6 @@ namespace KitchenScene{
                     targetCollider.enabled = true;
                 }
                 isDragging = true;
-                // This is cleared before the check below, so the dragging rotation tween never
-                // runs from this press.
-                useDraggingRotation = false;
                 initialPosition = transform.position;
                 initialRotation = transform.localEulerAngles;
                 // The depth is measured once at press time so the item keeps a fixed distance from
@@ -155,15 +152,15 @@ namespace KitchenScene{
 
 
         /// <summary>
-        /// Tweens the item to the drop point in 0.5 s and waits 0.6 s, so overrides that run after
-        /// base finish after the move.
+        /// Tweens the item to the drop point in ingredientDropDuration and waits 0.1 s longer, so
+        /// overrides that run after base finish after the move.
         /// </summary>
         protected virtual IEnumerator OnDroppedToTargetCollider(){
             
-            gameObject.AddComponent<LDFWTweenWorldPosition>().InitAutoDestroyComponent(transform.position, droppingLocation, 0.5f);
+            gameObject.AddComponent<LDFWTweenWorldPosition>().InitAutoDestroyComponent(transform.position, droppingLocation, ingredientDropDuration);
             // play sound
             PlayDropSound();
-            yield return new WaitForSeconds(0.6f);
+            yield return new WaitForSeconds(ingredientDropDuration + 0.1f);
         }
 
         protected void PlayDropSound() {

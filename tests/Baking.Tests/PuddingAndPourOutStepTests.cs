@@ -107,14 +107,20 @@ namespace Baking.Tests
             Until(() => step.GetComponentsInChildren<PourOutModel>().Length == 3, 5f, "cups in the box");
             var cups = step.GetComponentsInChildren<PuddingContainerController>();
 
-            // Let go off the plate, a cup goes back where it was and keeps its pudding.
+            // Let go off the plate, a cup goes back where it was and keeps its pudding; held, it
+            // tips to its pouring angle, and let go it turns back.
             WaitForPieces(step);
             var before = cups[0].transform.position;
+            var upright = cups[0].transform.localRotation;
             Press(before);
             DragTo(before + new Vector3(0f, 0.6f, 0f));
+            Hold(0.3f);
+            Assert.InRange(Quaternion.Angle(Quaternion.Euler(-30f, 0f, 0f), cups[0].transform.localRotation), 0f, 0.1f);
             Release(before + new Vector3(0f, 0.6f, 0f));
             Assert.Equal(before, cups[0].transform.position);
             Assert.NotNull(cups[0].transform.Find("Pudding(Clone)"));
+            Hold(0.3f);
+            Assert.InRange(Quaternion.Angle(upright, cups[0].transform.localRotation), 0f, 0.1f);
 
             PourEachOntoThePlate(step, cups.Select(c => c.transform).ToArray());
             foreach (var cup in cups)
