@@ -76,7 +76,7 @@ namespace KitchenScene
             if (!pourDown)
             {
                 this.positionTweener.Init(this.transform.localPosition, this.pouringPosition, 0.3f, 0, true);
-                this.rotationTweener.Init(this.transform.localEulerAngles, this.pouringRotation, 0.3f, 0, true);
+                this.rotationTweener.Init(this.transform.parent.localEulerAngles, this.pouringRotation, 0.3f, 0, true);
                 this.pourDown = true;
             }
         }

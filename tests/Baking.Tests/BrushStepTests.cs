@@ -73,6 +73,8 @@ namespace Baking.Tests
             Layout.AimStations(kitchen);
             Layout.BrushStep();
             Layout.Candies();
+            // Jar 3 rests turned in the tray: its pour tilts from that pose.
+            Resources.Load<GameObject>("KitchenScene/ExtraIngredientStep/Candy/Candy3").GetComponent<ExtraIngredientUIElementController>().modelTransformInitialRotation = new Vector3(0f, 30f, 0f);
             // Six presents won and shown: all seven jars unlocked.
             for (int i = 0; i < 6; i++)
             {
@@ -90,6 +92,8 @@ namespace Baking.Tests
 
             // Each donut brushed all over, then jar 3 poured over each until it holds ten candies.
             Layout.PlayDonutBrush(kitchen, 3);
+            var jarTilt = kitchen.canvas.extraIngredientPanelController.extraIngredientUIElementControllerList[3].modelTransform.GetComponent<LDFWTweenRotation>();
+            MixStirBoilLayout.Near(new Vector3(0f, 30f, 0f), jarTilt.fromValue);
             float[] targets = { 0.28f, 0.33f, 0.22f };
             for (int i = 0; i < 5; i++)
             {
