@@ -91,9 +91,8 @@ namespace KitchenScene
 
 		public override float ClosePanel(float duration = 0.5f)
 		{
-			// Runs before the isOpen check, so an arrow flip or unlock coroutine is cut short even
-			// when the panel is already closed. An unlock stopped before its save step is never
-			// written to the unlock status or PlayerPrefs.
+			// Runs before the isOpen check, so an arrow flip is cut short even when the panel is
+			// already closed. An unlock runs on the game manager, so closing does not cut it short.
 			StopAllCoroutines();
 			if (isOpen)
 			{
@@ -134,7 +133,9 @@ namespace KitchenScene
 
 		public void UnlockDessert(int dessertIndex)
 		{
-			StartCoroutine(UnlockDessertCoroutine(dessertIndex));
+			// On the game manager, so neither StopAllCoroutines nor the panel's deactivation on close
+			// stops it before the unlock is saved and its effect destroyed.
+			BaseGameManager.CurrentGameManager.StartCoroutine(UnlockDessertCoroutine(dessertIndex));
 		}
 
 		IEnumerator UnlockDessertCoroutine(int dessertIndex)

@@ -45,6 +45,23 @@ namespace Baking.Tests
         }
 
         [Fact]
+        public void ClosingTheRecipeBookDuringAnUnlockStillSavesItAndRemovesItsEffect()
+        {
+            PlayerPrefsManager.InitPlayerPrefs();
+            PlayerPrefsManager.SetUnlockDessert((int)DessertType.Cookie);
+            var kitchen = KitchenSceneFixture.Load();
+            var slot = kitchen.recipeBook.positionList[(int)DessertType.Cookie];
+            Engine.RunUntil(() => slot.Find("UnlockDessertEffect(Clone)") != null, 1f);
+            Assert.False(PlayerPrefsManager.GetDessertUnlockStatus()[(int)DessertType.Cookie]);
+
+            kitchen.recipeBook.OnCloseButtonClicked();
+            Engine.RunFor(2.5f);
+            Assert.False(kitchen.recipeBook.gameObject.activeSelf);
+            Assert.True(PlayerPrefsManager.GetDessertUnlockStatus()[(int)DessertType.Cookie]);
+            Assert.Null(slot.Find("UnlockDessertEffect(Clone)"));
+        }
+
+        [Fact]
         public void RecipeBookTurnsPagesRefusesALockedRecipeAndCooksAnUnlockedOne()
         {
             var kitchen = KitchenSceneFixture.Load();
