@@ -208,6 +208,10 @@ namespace KitchenScene
 						component = CommonFunctions.InstantiateResourceAtDefaultPosition("KitchenScene/Ingredients/Dan");
 						UnityEngine.Object.Destroy(component.GetChild(0).gameObject);
 					}
+					// Like the unfiltered egg, the kept egg goes into ingredientParent so it is stirred.
+					component.parent = this.ingredientParent;
+					component.localPosition = new Vector3(-0.007f, -0.017f, 0.025f);
+					component.localScale = Vector3.one;
 				}
 				else
 				{
