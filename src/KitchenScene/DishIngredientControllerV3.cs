@@ -89,6 +89,9 @@ namespace KitchenScene
                     if (obj.GetComponent<Rigidbody>() != null)
                     {
                         obj.GetComponent<Rigidbody>().isKinematic = false;
+                        // Removing the listener stops the dropped piece from being picked up and
+                        // counted again.
+                        Destroy(obj.GetComponent<EventTriggerListenerObj>());
                         // onStartedOne is delayed 0.5 s and fires only for the first
                         // physics-driven drop.
                         if (isStarted == false && onStartedOne != null)
