@@ -50,7 +50,8 @@ namespace KitchenScene
             if (collision.transform == this.targetTransform)
             {
                 this.CancelInvoke("SelfDestroy");
-                // Parenting makes the candy follow the target from then on.
+                // Kinematic and parented, the candy follows the target from then on.
+                this.rig.isKinematic = true;
                 this.transform.SetParent(this.targetTransform);
             }
         }

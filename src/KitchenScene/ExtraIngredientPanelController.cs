@@ -25,6 +25,8 @@ namespace KitchenScene
         private Collider[] targetColliderList;
         // 保存活动协程
         private IEnumerator loadIngredientsCoroutine;
+        // 解锁动画中的模型副本
+        private Transform unlockModel;
 
         Vector3 backgroundTweenerOpenPosition = new Vector3(0, -50f, 0);
         Vector3 backgroundTweenerClosedPosition = new Vector3(200, -50f, 0);
@@ -67,8 +69,11 @@ namespace KitchenScene
         {
             if (loadIngredientsCoroutine != null)
             {
-                // 执行时以最后一次调用为准，终止还在运行的协程
-                StopCoroutine(loadIngredientsCoroutine);
+                // 执行时以最后一次调用为准，终止还在运行的协程; its unlock animation and scroll
+                // stop with it, and what the animation left up is cleared.
+                StopAllCoroutines();
+                isPlayingUnlockAnimation = false;
+                if (unlockModel != null) Destroy(unlockModel.gameObject);
             }
 
             targetColliderList = droppingColliderList;
@@ -233,7 +238,7 @@ namespace KitchenScene
         {
             // The clone is a display-only copy. Its ExtraIngredientModelTransformController is
             // removed so the copy does not behave like the element's own model.
-            var model = Instantiate(uiElementController.modelTransform.gameObject).transform;
+            var model = unlockModel = Instantiate(uiElementController.modelTransform.gameObject).transform;
             Destroy(model.GetComponent<ExtraIngredientModelTransformController>());
             model.SetParent(transform);
 

@@ -203,6 +203,8 @@ namespace KitchenScene
                         extraIngreientPanelController.OpenPanel(0.2f);
                     }
                     PutDraggingTransformBack();
+                    // Ends the tray drag begun on the press, which the 0.2 s hold path leaves running.
+                    parentScrollRect.OnEndDrag(eventData);
                     // Passing -1 excludes no index, so every item in the tray becomes operable
                     // again.
                     extraIngreientPanelController.SwitchUserOperationFlagExcept(-1, true);
