@@ -39,8 +39,6 @@ public class IndicationController : MonoBehaviour
       if ((double) this.indicationCountDown <= 0.0)
       {
         this.PlayIndication();
-        if (!string.IsNullOrEmpty(this.soundID))
-          BakingCommon.Singleton<SoundManager>.Instance.PlaySound(this.soundID, 0.0f, true, false, false);
         this.indicationCountDown = GlobalGameState.indicationCountDownStartValue;
       }
       this.indicationCountDown -= Time.deltaTime;
